@@ -1,0 +1,6 @@
+namespace Core.Game.Network.Common
+{
+    public class EmptyPayload : INetworkPayload
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using Core.Game.Network.Common;
+using Core.Game.Network.Handlers;
+using UnityEngine;
+
+namespace Core.Game.Network.Meta.Handlers
+{
+    public class SignInHandler : BaseHandler<SignInResponsePayload>
+    {
+        public override void HandleResponse(string session, long timestamp, SignInResponsePayload payload)
+        {
+            var response = payload;
+            Debug.Log("Set session: " + response.sessionId);
+        }
+    }
+}

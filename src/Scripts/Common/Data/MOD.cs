@@ -1,0 +1,28 @@
+namespace Scripts.Common.Data
+{
+	using UnityEngine;
+	using GameDevWare.Serialization;
+
+	/// <summary>
+	/// One parsed modifier: type plus increment and multiplier values.
+	/// </summary>
+	public class MOD : MonoBehaviour
+	{
+		public string Type;
+		public int ValueInc;
+		public int ValueMul;
+
+		public void Setup(IndexedDictionary<string, object> dict)
+		{
+			// Expects "value" to hold an inner dictionary with "inc" and "mul"; a missing key or
+			// non-integer text throws.
+			object o = dict["value"];
+			IndexedDictionary<string, object> d = (IndexedDictionary<string, object>)o;
+			object oV = d["inc"];
+			ValueInc = int.Parse(oV.ToString());
+			object oM = d["mul"];
+			ValueMul = int.Parse(oM.ToString());
+			Type = dict["type"].ToString();
+		}
+	}
+}

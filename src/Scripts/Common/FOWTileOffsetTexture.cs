@@ -1,0 +1,31 @@
+/*
+ * Scrolls a texture by writing a rising offset, wrapped back into 0..1, into the _TexOffset
+ * property of this renderer's own material instance.
+ */
+using UnityEngine;
+
+namespace Scripts.Common
+{
+public class FOWTileOffsetTexture : MonoBehaviour {
+
+	private Material mat;
+	private float f;
+	// Use this for initialization
+	void Start () 
+	{
+		mat = this.GetComponent<MeshRenderer> ().material;
+	}
+	
+	void FixedUpdate () 
+	{
+		// Inside FixedUpdate, Time.deltaTime is the fixed step, so the offset grows by 0.01 per
+		// second and wraps about every 100 seconds.
+		f += Time.deltaTime * .01f;
+
+		if (f > 1.0f)
+			f--;
+
+		mat.SetFloat ("_TexOffset", f);
+	}
+}
+}

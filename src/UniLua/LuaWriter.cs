@@ -1,0 +1,7 @@
+/*
+ * Receives the slice of dumped bytes from start for length bytes, and returns OK or ERROR.
+ */
+namespace UniLua
+{
+	public delegate DumpStatus LuaWriter ( byte[] bytes, int start, int length );
+}
