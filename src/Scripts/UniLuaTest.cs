@@ -12,8 +12,8 @@ namespace Scripts
 		{
 			// Evaluates "a = i1 + i2" in a new Lua state and logs the global a.
 			ILuaState state = LuaAPI.NewState ();
-			state.SetGlobal ("a");
 			state.PushInteger (1);
+			state.SetGlobal ("a");
 
 			ThreadStatus status = state.L_DoString (string.Format("a = {0} + {1}", i1, i2));
 			Debug.Log ("LUA_STATUS: " + status);
@@ -21,9 +21,7 @@ namespace Scripts
 				Debug.LogError ("Error parsing lua code");
 			
 			state.GetGlobal ("a");
-			// Reads stack index 1, which was pushed before GetGlobal, so the logged value may not
-			// be the global just fetched.
-			int ret = state.ToInteger(1);
+			int ret = state.ToInteger(-1);
 			Debug.Log ("UniLua Ret: " + ret);
 		}
 	}

@@ -15,22 +15,14 @@ using Core.Game.Network.Arena.Handlers;
 using Core.Game.Network.Meta.Handlers;
 using Core.Game.Network.Meta;
 using Core.Game.Network.Common;
-using Core.Game.States;
 using Scripts.Scenes.Battle;
-using Scripts.Scenes.Battle.Wrappers;
 using Scripts.Scenes.Battle.Views;
-using Scripts.Scenes.Loading;
-using Scripts.Scenes.Battle.Managers;
 using Scripts.Common.Helpers;
 using Core.Game.Network.Meta.Requests;
 using Scripts.Scenes;
 using UnityEngine.UI;
-using Core.Game.Network.Arena.SpecialAttack;
 using Scripts.Common.Data;
-using Scripts.Core.ResourcesWrapper;
-using Scripts.Scenes.Battle.Controllers;
 using Scripts.Scenes.Battle.States;
-using Scripts.Scenes.Battle.Views.Buildings;
 
 namespace Scripts.Common
 {

@@ -2,7 +2,6 @@
  * Animates this camera's field of view from fovStart to fovEnd over time seconds once the object
  * starts, then raises OnOver.
  */
-using Core.Extensions;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -9,7 +9,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
-using Core.Extensions;
 using Scripts.Core.IAPWrapper;
 
 namespace Scripts.Common

@@ -8,13 +8,11 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using Scripts.Scenes.Battle.Views.Buildings;
 using Scripts.Common.Data;
 using GameDevWare.Serialization;
 using Core.Game.Network.Arena.Requests;
 using Scripts.Scenes.Battle.Views;
 using System;
-using Core.Extensions;
 using System.Linq;
 
 namespace Scripts.Common.Helpers

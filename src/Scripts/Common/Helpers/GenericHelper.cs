@@ -5,7 +5,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using Core.Game.Command.Base;
 
 namespace Scripts.Common.Helpers
 {

@@ -4,14 +4,12 @@ using Scripts.Common.Data;
 using UnityEngine;
 using Scripts.Common.Helpers;
 using Adic;
-using Scripts.Common.ViewsDTO;
 using Scripts.Scenes.Battle;
 using Scripts.Scenes.Battle.Views;
 using Scripts.Scenes.Battle.GUI;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Core.Game.Network.Arena;
-using Core.Game.Data;
 
 namespace Scripts.Common.TutorialSystem
 {

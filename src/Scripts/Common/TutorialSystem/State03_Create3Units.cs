@@ -4,7 +4,6 @@ using Scripts.Common.Data;
 using UnityEngine;
 using Scripts.Common.Helpers;
 using Adic;
-using Scripts.Common.ViewsDTO;
 using Scripts.Scenes.Battle;
 using Scripts.Scenes.Battle.Views;
 using Scripts.Scenes.Battle.GUI;

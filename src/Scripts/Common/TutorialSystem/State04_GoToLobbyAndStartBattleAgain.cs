@@ -1,12 +1,10 @@
 using UnityEngine;
 using System.Collections;
 using Scripts.Common.Helpers;
-using Scripts.Common.Events;
 using Scripts.Scenes.Lobby;
 using Scripts.Core.GUI;
 using Scripts.Scenes.Battle.GUI;
 using Scripts.Scenes.Battle;
-using Scripts.Scenes.Battle.Logic;
 using Scripts.Scenes.Battle.Views;
 using UnityEngine.UI;
 using System.Collections.Generic;
@@ -62,7 +60,7 @@ namespace Scripts.Common.TutorialSystem
         /// </summary>
         private IEnumerator _ShowLobbyMascots()
         {
-            (stateMachine as global::Tutorial).SaveState(1);
+            (stateMachine as Tutorial).SaveState(1);
             yield return new WaitForSeconds(0.5f);
 
             // Faction views are disabled so the player cannot interact with them while the mascot

@@ -3,7 +3,6 @@ using Scripts.Scenes.Battle;
 using System.Collections;
 using Scripts.Common.Helpers;
 using UnityEngine.UI;
-using Scripts.Common.Events;
 using Scripts.Scenes.Battle.GUI;
 using Scripts.Core.GUI;
 using Scripts.Scenes.Lobby;
@@ -47,7 +46,7 @@ namespace Scripts.Common.TutorialSystem
 
         private IEnumerator _ShowBattle2Mascots()
         {
-            (stateMachine as global::Tutorial).SaveState(2);
+            (stateMachine as Tutorial).SaveState(2);
             var canvasGUIRoot = GameObject.Find("CanvasGUI").transform;
             // The screen locker blocks input during the first second, while the battle scene
             // settles.

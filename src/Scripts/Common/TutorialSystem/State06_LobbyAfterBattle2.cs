@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Scripts.Common.Helpers;
 using UnityEngine.UI;
-using Scripts.Common.Events;
 using Scripts.Scenes.Lobby;
 using Scripts.Scenes.Preloader;
 
@@ -40,7 +39,7 @@ namespace Scripts.Common.TutorialSystem
         {
             UnityEngine.SceneManagement.SceneManager.activeSceneChanged -= onActiveSceneChanged;
 
-            (stateMachine as global::Tutorial).SaveState(3);
+            (stateMachine as Tutorial).SaveState(3);
             yield return new WaitForSeconds(1);
 
             // Saves progress as 3 after a one-second delay for the lobby to build.
@@ -164,10 +163,10 @@ namespace Scripts.Common.TutorialSystem
             // A value of -1 marks the tutorial completion event.
             AnalyticsWrapper.SendEvent("fb_mobile_tutorial_completion", string.Empty, -1);
 
-            (stateMachine as global::Tutorial).SaveState(-1);
+            (stateMachine as Tutorial).SaveState(-1);
 
             // Destroys the tutorial object and this state's parent, which ends the tutorial.
-            DestroyObject((stateMachine as global::Tutorial).gameObject);
+            DestroyObject((stateMachine as Tutorial).gameObject);
             DestroyObject(transform.parent.gameObject);
 
             coroutine = null;

@@ -9,6 +9,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Scripts.Core.Common;
+using Scripts.Core.Format;
 using UnityEngine;
 
 namespace Scripts.Core.PHPServer

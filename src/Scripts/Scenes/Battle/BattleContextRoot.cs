@@ -5,7 +5,6 @@
  * object calls Inject.
  */
 using Adic;
-using Scripts.CoreUnity.Extensions;
 
 namespace Scripts.Scenes.Battle
 {

@@ -4,10 +4,8 @@
  */
 using Adic;
 using Scripts.Common.Data;
-using Scripts.CoreUnity.Helpers;
 using UnityEngine;
 using Scripts.CoreUnity.PatternRealizations.StateMachine;
-using Scripts.Scenes.Battle.Controllers.StateMachines;
 
 namespace Scripts.Scenes.Battle
 {

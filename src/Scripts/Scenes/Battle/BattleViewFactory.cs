@@ -12,11 +12,7 @@ using Adic;
 using Scripts.Common.Data;
 using Scripts.Common.Helpers;
 using Scripts.Scenes.Battle.Common;
-using Scripts.Scenes.Battle.Controllers;
-using Scripts.Scenes.Battle.Controllers.Units;
-using Scripts.Scenes.Battle.Controllers.Units.Behaviour;
 using Scripts.Scenes.Battle.GUI;
-using Scripts.Scenes.Battle.UnityDelegates;
 using Scripts.Scenes.Battle.Views;
 using Scripts.Scenes.Battle.Views.ViewProcesses;
 using System;
@@ -24,7 +20,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Scripts.Scenes.Battle.Views.BattleViewsInnerBridge;
 using Core.Game.Network.Arena;
 using Scripts.Common;
 using Array = System.Array;
@@ -139,7 +134,7 @@ namespace Scripts.Scenes.Battle
 
             // The addition is parented under the entity as its first child and fitted to its world
             // transform with layers replaced, as the helper flags request.
-            entAdditionObj = CommonHelper.Instantiate(forEntity, prefab, forcedSiblingFirst: true, forcedWorldTransformFit: true,forceReplaceLayers:true);
+            entAdditionObj = forEntity.Instantiate(prefab, forcedSiblingFirst: true, forcedWorldTransformFit: true,forceReplaceLayers:true);
             return entAdditionObj;
         }
 
@@ -172,7 +167,7 @@ namespace Scripts.Scenes.Battle
 
         public void ShowCreateMiningBlockInfo(Transform tr, Vector3 pos, int resIndex, int resSize)
         {
-            GameObject block = CommonHelper.Instantiate(tr, this.miningEffects[resIndex], forcedSiblingFirst: true, forcedWorldTransformFit: false, forceReplaceLayers: false);
+            GameObject block = tr.Instantiate(this.miningEffects[resIndex], forcedSiblingFirst: true, forcedWorldTransformFit: false, forceReplaceLayers: false);
             // The pop-up sits 10 units above the given world position, and the instance is not
             // returned.
             block.transform.position = pos + new Vector3(0, 10f, 0);
@@ -224,7 +219,7 @@ namespace Scripts.Scenes.Battle
             if (processType == "MAKING_UNIT" || processType == "MAKING_UNIT_CANNON")
             {
                 // Both making process types use the same animation prefab.
-                var obj = CommonHelper.Instantiate(tr, this.processAnimations[0], forcedSiblingFirst: true, forcedWorldTransformFit: false, forceReplaceLayers: true);
+                var obj = tr.Instantiate(this.processAnimations[0], forcedSiblingFirst: true, forcedWorldTransformFit: false, forceReplaceLayers: true);
                 if (obj.transform.position.x < 0)
                 {
                     // hack: сдвигаем левый чебурашек вправо в связи с тем, что он сильно торчат за угол юнита-построителя.
@@ -237,7 +232,7 @@ namespace Scripts.Scenes.Battle
             }
             else if (processType == "UNDER_CONSTRUCTION")
             {
-                return CommonHelper.Instantiate(tr, this.processAnimations[1], forcedSiblingFirst: true, forcedWorldTransformFit: false, forceReplaceLayers: true);
+                return tr.Instantiate(this.processAnimations[1], forcedSiblingFirst: true, forcedWorldTransformFit: false, forceReplaceLayers: true);
             }
             else
             {
@@ -256,7 +251,7 @@ namespace Scripts.Scenes.Battle
             int price = (int)rc.Inputs[0].Value;
 
             Button b = null;
-            GameObject obj = CommonHelper.Instantiate(rootForCreateButtons, buttonCreateEntity, forcedSiblingFirst: false, forcedWorldTransformFit: false, forceReplaceLayers: false);
+            GameObject obj = rootForCreateButtons.Instantiate(buttonCreateEntity, forcedSiblingFirst: false, forcedWorldTransformFit: false, forceReplaceLayers: false);
             // Width and height get the same value, so the button is square at every screen ratio.
             obj.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, CommonHelper.GetValueFromScreenRatio(170, 232));
             obj.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, CommonHelper.GetValueFromScreenRatio(170, 232));
@@ -270,7 +265,7 @@ namespace Scripts.Scenes.Battle
 
         public Button CreateUpgradeButton(ActorDto actor)
         {
-            GameObject obj = CommonHelper.Instantiate(rootForCreateButtons, buttonUpgradeEntity, forcedSiblingFirst: false, forcedWorldTransformFit: false, forceReplaceLayers: false);
+            GameObject obj = rootForCreateButtons.Instantiate(buttonUpgradeEntity, forcedSiblingFirst: false, forcedWorldTransformFit: false, forceReplaceLayers: false);
             // Sized like the create buttons and parented under the same root.
             obj.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, CommonHelper.GetValueFromScreenRatio(170, 232));
             obj.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, CommonHelper.GetValueFromScreenRatio(170, 232));
@@ -280,14 +275,14 @@ namespace Scripts.Scenes.Battle
 
         public GameObject CreateCellLight(Transform tr)
         {
-            GameObject obj = CommonHelper.Instantiate(tr, this.buttonPlaceForBuilding, forcedSiblingFirst: false, forcedWorldTransformFit: false, forceReplaceLayers: false);
+            GameObject obj = tr.Instantiate(this.buttonPlaceForBuilding, forcedSiblingFirst: false, forcedWorldTransformFit: false, forceReplaceLayers: false);
             return obj;
         }
 
 
         public GameObject AttachSelectedObject(Transform tr)
         {
-            GameObject obj = CommonHelper.Instantiate(tr, this.selectedBuildingPrefab, forcedSiblingFirst: true, forcedWorldTransformFit: true, forceReplaceLayers: true);
+            GameObject obj = tr.Instantiate(this.selectedBuildingPrefab, forcedSiblingFirst: true, forcedWorldTransformFit: true, forceReplaceLayers: true);
             return obj;
         }
 
@@ -350,7 +345,7 @@ namespace Scripts.Scenes.Battle
             }
 
 
-            GameObject object3D = CommonHelper.Instantiate(root, eudata.prefab, forcedSiblingFirst: true, forcedWorldTransformFit: false, forceReplaceLayers: false);
+            GameObject object3D = root.Instantiate(eudata.prefab, forcedSiblingFirst: true, forcedWorldTransformFit: false, forceReplaceLayers: false);
             if (object3D == null)
             {
                 return null;

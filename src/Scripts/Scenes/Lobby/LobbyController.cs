@@ -119,7 +119,7 @@ namespace Scripts.Scenes.Lobby
         {
             if (selectedLookPoint == 0 && index == 0)
             {
-                this.OnPressedStart(this.battleModeSelector.SelectedMode == BattleMode.Bot);
+                this.OnPressedStart(this.battleModeSelector.SelectedMode == (int)BattleMode.Training);
             }
             else if (index == 4)
             {

@@ -98,10 +98,10 @@ namespace Scripts.Scenes.Battle.GUI
                 // The reason shown when the button is disabled follows a priority: money first,
                 // then prerequisite, then queue.
                 MakingInfoPanel.InfoText t = NotEnoughMoney
-                    ? MakingInfoPanel.InfoText.NotEnoughMoneys
+                    ? MakingInfoPanel.InfoText.NotEnoughMoney
                     : BuildOtherBefore
-                    ? MakingInfoPanel.InfoText.NeedBuildOtherBefore
-                    : MakingInfoPanel.InfoText.QueueIsFull;
+                    ? MakingInfoPanel.InfoText.OtherBuildBefore
+                    : MakingInfoPanel.InfoText.QueueMaxLimit;
                 makingInfoPanel.ShowInfo(t);
             }
             else

@@ -9,7 +9,6 @@ using Scripts.Common.Data;
 using Scripts.Common;
 using System.Security.Principal;
 using UnityEngine;
-using Scripts.CoreUnity.Helpers;
 
 namespace Scripts.Scenes.Battle.GameFieldData
 {

@@ -14,7 +14,6 @@ using Core.Game.Network;
 using Core.Game.Network.Handlers;
 using Core.Game.Network.Arena.Handlers;
 using System;
-using Scripts.Scenes.Battle.Chat;
 using Scripts.Common;
 using Scripts.Common.Helpers;
 using Scripts.Scenes.Battle.GameFieldData;

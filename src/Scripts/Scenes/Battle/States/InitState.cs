@@ -105,7 +105,7 @@ namespace Scripts.Scenes.Battle.States
             downPanel.gameObject.SetActive(true);
 
             // Отсылаем о готовности!
-            arenaServer.Send<EmptyRequestPayload, EmptyRequestPayload>(new ReadyToBattleRequest());
+            arenaServer.Send<EmptyRequestPayload>(new ReadyToBattleRequest());
 
             stateMachine.SetState(GeneralStates.PlayingBattle);
         }

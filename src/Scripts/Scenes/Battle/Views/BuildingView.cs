@@ -1,5 +1,4 @@
 using Core.Game.Network.Arena;
-using Core.Meta.Fabric;
 using Scripts.Common.Data;
 using Scripts.Common.Helpers;
 using Scripts.Scenes.Battle.GameFieldData;

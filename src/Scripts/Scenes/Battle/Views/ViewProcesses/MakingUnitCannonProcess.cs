@@ -8,7 +8,7 @@ namespace Scripts.Scenes.Battle.Views.ViewProcesses {
     public class MakingUnitCannonProcess : UnitMakingProcess {
         [SerializeField] private long buildingId;
 
-        public override void UpdateInit(Core.Game.Network.Arena.ActorDto ent, Dictionary<string, object> prms) {
+        public override void UpdateInit(global::Core.Game.Network.Arena.ActorDto ent, Dictionary<string, object> prms) {
             base.UpdateInit(ent, prms);
 
             // A missing "buildingId" key throws.

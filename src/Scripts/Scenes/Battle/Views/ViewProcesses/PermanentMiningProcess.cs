@@ -41,7 +41,7 @@ namespace Scripts.Scenes.Battle.Views.ViewProcesses {
             }
         }
 
-        public override void UpdateInit(Core.Game.Network.Arena.ActorDto ent, Dictionary<string, object> prms) {
+        public override void UpdateInit(global::Core.Game.Network.Arena.ActorDto ent, Dictionary<string, object> prms) {
             base.UpdateInit(ent, prms);
             this.Inject();
         }

@@ -2,13 +2,10 @@ using System.Collections.Generic;
 using Adic;
 using Scripts.Scenes.Battle.Views;
 using Scripts.Scenes.Battle.States.Views.ViewMoves;
-using Core.Utils.Extensions;
 using UnityEngine;
-using Core.Game.Data;
 using Core.Game.Network;
 using Scripts.Common.Data;
 using Core.Game.Network.Arena;
-using Scripts.Scenes.Battle.Views.Others;
 
 namespace Scripts.Scenes.Battle.Views.ViewProcesses
 {

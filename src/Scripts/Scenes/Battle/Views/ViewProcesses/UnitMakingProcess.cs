@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Scripts.Common.Helpers;
 using Adic;
-using Scripts.Scenes.Battle.Controllers;
 using System.Linq;
 using UnityEngine.UI;
-using Scripts.Core.Configuration;
 using Core.Game.Network;
 using Core.Game.Network.Arena;
 

@@ -1,0 +1,42 @@
+// The click listener a scene file keeps on a Button inside a prefab or a template: a target, a
+// method name and one argument. Instantiate copies it with the prefab (the target remapped into the
+// copy), and each copy adds its call to its own Button on Awake.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public class ClickCall : MonoBehaviour
+    {
+        [SerializeField] private UnityEngine.Object target;
+        [SerializeField] private string method;
+        [SerializeField] private UnityEngine.Object objectArg;
+        [SerializeField] private string arg;
+
+        private void Awake()
+        {
+            GetComponent<Button>().onClick.AddListener(Call);
+        }
+
+        private void Call()
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public;
+            foreach (MethodInfo m in target.GetType().GetMethods(flags))
+            {
+                if (m.Name != method)
+                    continue;
+                ParameterInfo[] ps = m.GetParameters();
+                if (ps.Length == 0 && objectArg == null && arg == string.Empty)
+                    m.Invoke(target, null);
+                else if (ps.Length == 1)
+                    m.Invoke(target, new[] { objectArg != null ? objectArg : Convert.ChangeType(arg, ps[0].ParameterType) });
+                else
+                    continue;
+                return;
+            }
+            Debug.LogError("ClickCall: no " + method + " on " + target);
+        }
+    }
+}

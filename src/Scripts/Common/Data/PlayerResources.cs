@@ -1,0 +1,8 @@
+namespace Scripts.Common.Data
+{
+	public enum PlayerResources
+	{
+		Gold,
+		Money
+	}
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests.Support
+{
+    /// <summary>
+    /// One engine per process: each test starts from an empty engine with its own PlayerPrefs file
+    /// and collects the log lines.
+    /// </summary>
+    public abstract class EngineTest : IDisposable
+    {
+        protected readonly List<string> Logs = new List<string>();
+        protected readonly string PrefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+
+        protected EngineTest()
+        {
+            Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", PrefsPath);
+            EngineHost.Reset();
+            EngineHost.LogMessage += OnLog;
+        }
+
+        void OnLog(string type, string message)
+        {
+            lock (Logs)
+                Logs.Add(type + ": " + message);
+        }
+
+        protected bool Logged(string part)
+        {
+            lock (Logs)
+                return Logs.Exists(l => l.Contains(part));
+        }
+
+        /// <summary>Runs frames of 1/30 s in real time until the condition holds or the time is up.</summary>
+        protected bool RunUntil(Func<bool> condition, float seconds = 10)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < seconds)
+            {
+                EngineHost.RunFrame(1f / 30);
+                if (condition())
+                    return true;
+                System.Threading.Thread.Sleep(5);
+            }
+            return false;
+        }
+
+        /// <summary>Runs frames covering the given game time.</summary>
+        protected void RunFor(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 1f / 30)
+            {
+                EngineHost.RunFrame(1f / 30);
+                System.Threading.Thread.Sleep(1);
+            }
+        }
+
+        public virtual void Dispose()
+        {
+            EngineHost.LogMessage -= OnLog;
+            EngineHost.Reset();
+            File.Delete(PrefsPath);
+        }
+    }
+}
