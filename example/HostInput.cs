@@ -1,11 +1,13 @@
 // The engine's input delivery for typed commands, one a line, from a keyboard or a file alike, and
 // the real-time frame loop the commands wait on:
 //   click NAME         a Button's onClick when interactable, else OnMouseDown/OnMouseUp on an object
-//                      with an enabled collider (NAME: an active object's name or the end of its path)
+//                      with an enabled collider (NAME: an active object's name or the end of its path,
+//                      NAME#N the N-th sibling of that name)
 //   hold NAME SECONDS  pointer down, SECONDS of frames, pointer up (a long tap; a Button then clicks)
 //   drag NAME X Y      pointer down, begin drag, drag to the screen point X Y, end drag, pointer up
 //   wait SECONDS       run frames
-//   show               the active objects as a tree, with texts and buttons' interactable state
+//   show               the active objects as a tree, with texts, images' sprites and buttons'
+//                      interactable state
 //   quit
 using System;
 using System.Collections.Generic;
@@ -21,6 +23,11 @@ namespace Example
 {
     public static class HostInput
     {
+        sealed class UsageException : Exception
+        {
+            public UsageException(string message) : base(message) { }
+        }
+
         const double FRAME = 1.0 / 30.0;
         static readonly Stopwatch clock = Stopwatch.StartNew();
         static double lastFrame = -1;
@@ -73,16 +80,22 @@ namespace Example
                         Click(Find(words, 1, 0), output);
                         return true;
                     case "hold":
-                        Hold(Find(words, 1, 1), Number(words, words.Length - 1), output);
+                        Hold(Find(words, 1, 1), Number(words, words.Length - 1));
                         return true;
                     case "drag":
-                        Drag(Find(words, 1, 2), new Vector2(Number(words, words.Length - 2), Number(words, words.Length - 1)), output);
+                        Drag(Find(words, 1, 2), new Vector2(Number(words, words.Length - 2), Number(words, words.Length - 1)));
                         return true;
                 }
             }
-            catch (ArgumentException e)
+            catch (UsageException e)
             {
                 output.WriteLine(e.Message);
+                return true;
+            }
+            catch (Exception e)
+            {
+                // As the event system does, an exception of a handler is logged, not thrown.
+                UnityEngine.Debug.LogException(e);
                 return true;
             }
             output.WriteLine("commands: click NAME, hold NAME SECONDS, drag NAME X Y, wait SECONDS, show, quit");
@@ -92,17 +105,35 @@ namespace Example
         static float Number(string[] words, int at)
         {
             if (at < 1 || at >= words.Length || !float.TryParse(words[at], NumberStyles.Float, CultureInfo.InvariantCulture, out float v))
-                throw new ArgumentException(words[0] + ": a number is missing");
+                throw new UsageException(words[0] + ": a number is missing");
             return v;
         }
 
-        // The object named by the words between the command and its numbers.
+        // The object named by the words between the command and its numbers: an active object's
+        // name or the end of its path, and "#N" for the N-th sibling of that name, as show numbers it.
         static GameObject Find(string[] words, int from, int numbers)
         {
-            string name = string.Join(" ", words, from, Math.Max(0, words.Length - from - numbers));
+            string given = string.Join(" ", words, from, Math.Max(0, words.Length - from - numbers));
+            string name = given;
+            int hash = given.LastIndexOf('#');
+            int nth = 1;
+            if (hash > 0 && int.TryParse(given.Substring(hash + 1), out int n))
+            {
+                name = given.Substring(0, hash);
+                nth = n;
+            }
             GameObject go = name.Length > 0 ? GameObject.Find(name) : null;
+            if (go != null && nth != 1)
+            {
+                Transform first = go.transform;
+                go = null;
+                if (first.parent != null)
+                    foreach (Transform c in Children(first.parent))
+                        if (c.name == first.name && --nth == 0)
+                            go = c.gameObject;
+            }
             if (go == null)
-                throw new ArgumentException(words[0] + ": no active object " + name);
+                throw new UsageException(words[0] + ": no active object " + given);
             return go;
         }
 
@@ -124,7 +155,7 @@ namespace Example
             output.WriteLine("click: " + go.name + (button != null ? " is not interactable" : " takes no clicks"));
         }
 
-        static void Hold(GameObject go, float seconds, TextWriter output)
+        static void Hold(GameObject go, float seconds)
         {
             PointerEventData ev = Pointer(ScreenPoint(go));
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(ev));
@@ -135,7 +166,7 @@ namespace Example
                 button.onClick.Invoke();
         }
 
-        static void Drag(GameObject go, Vector2 to, TextWriter output)
+        static void Drag(GameObject go, Vector2 to)
         {
             PointerEventData ev = Pointer(ScreenPoint(go));
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(ev));
@@ -185,32 +216,61 @@ namespace Example
         {
             foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
                 if (t.parent == null)
-                    Show(t, 0, 1, output);
+                    Show(t, 0, t.name, output);
         }
 
-        // Siblings of one name (cells, list rows) show once, with their count.
-        static void Show(Transform t, int depth, int count, TextWriter output)
+        // Siblings of one name are numbered (name#2 ...); long runs of them (cells) show once, counted.
+        static void Show(Transform t, int depth, string label, TextWriter output)
         {
-            string line = new string(' ', depth * 2) + t.name + (count > 1 ? " x" + count : string.Empty);
+            string line = new string(' ', depth * 2) + label;
             Text text = t.GetComponent<Text>();
             if (text != null)
                 line += " \"" + text.text + "\"";
+            Image image = t.GetComponent<Image>();
+            if (image != null && image.sprite != null)
+                line += " <" + image.sprite.name + ">";
             Button button = t.GetComponent<Button>();
             if (button != null)
                 line += button.interactable ? " [button]" : " [button, not interactable]";
+            // What the screen shows of the helpers' effects: moves, turns, scales, playing media.
+            if (t.localPosition != Vector3.zero)
+                line += " at " + t.localPosition;
+            if (t.localEulerAngles != Vector3.zero)
+                line += " turned " + t.localEulerAngles;
+            if (t.localScale != Vector3.one)
+                line += " scaled " + t.localScale;
+            Camera camera = t.GetComponent<Camera>();
+            if (camera != null)
+                line += " fov " + camera.fieldOfView;
+            if (t.GetComponent<AudioSource>()?.isPlaying == true || t.GetComponent<ParticleSystem>()?.isPlaying == true)
+                line += " (playing)";
             output.WriteLine(line);
+            List<Transform> children = Children(t);
+            var seen = new Dictionary<string, int>();
+            for (int i = 0; i < children.Count; i++)
+            {
+                string name = children[i].name;
+                int run = 1;
+                while (i + run < children.Count && children[i + run].name == name)
+                    run++;
+                if (run >= 6)
+                {
+                    Show(children[i], depth + 1, name + " x" + run, output);
+                    i += run - 1;
+                    continue;
+                }
+                seen[name] = seen.TryGetValue(name, out int n) ? n + 1 : 1;
+                Show(children[i], depth + 1, seen[name] > 1 ? name + "#" + seen[name] : name, output);
+            }
+        }
+
+        static List<Transform> Children(Transform t)
+        {
             var children = new List<Transform>();
             foreach (Transform c in t)
                 if (c.gameObject.activeSelf)
                     children.Add(c);
-            for (int i = 0; i < children.Count; i++)
-            {
-                int same = 1;
-                while (i + same < children.Count && children[i + same].name == children[i].name)
-                    same++;
-                Show(children[i], depth + 1, same, output);
-                i += same - 1;
-            }
+            return children;
         }
     }
 }

@@ -74,7 +74,8 @@ namespace Example
             SoundWrapper looseSound = Sound("SoundLoose", sounds, typeof(SoundWrapper)).GetComponent<SoundWrapper>();
             MusicWrapper music = Sound("Music", sounds, typeof(MusicWrapper)).GetComponent<MusicWrapper>();
 
-            GameObject canvas = Off(new GameObject("CanvasGUI", typeof(RectTransform)));
+            // Active at load: the tutorial's second battle looks it up as the scene becomes active.
+            GameObject canvas = new GameObject("CanvasGUI", typeof(RectTransform));
             Transform up = Ui("UpPanel", canvas.transform).transform;
             Text timer = Label(up, "TimerValue");
             Text ping = Label(up, "PingValue");
@@ -148,12 +149,12 @@ namespace Example
         static void BuildInfoPanels(Transform canvas)
         {
             GameObject making = Ui("MakingInfoPanel", canvas, typeof(MakingInfoPanel));
-            Set(making.GetComponent<MakingInfoPanel>(), "back", Ui("Back", making.transform, typeof(Image)));
+            Set(making.GetComponent<MakingInfoPanel>(), "back", Off(Ui("Back", making.transform, typeof(Image))));
             Set(making.GetComponent<MakingInfoPanel>(), "infoTexts", new[]
             {
-                Label(making.transform, "NotEnoughMoney", "battle_not_enough_money").gameObject,
-                Label(making.transform, "OtherBuildBefore", "battle_build_other_before").gameObject,
-                Label(making.transform, "QueueMaxLimit", "battle_queue_full").gameObject,
+                Off(Label(making.transform, "NotEnoughMoney", "battle_not_enough_money").gameObject),
+                Off(Label(making.transform, "OtherBuildBefore", "battle_build_other_before").gameObject),
+                Off(Label(making.transform, "QueueMaxLimit", "battle_queue_full").gameObject),
             });
 
             GameObject info = Ui("EntityInfoPanel", canvas, typeof(EntityInfoPanel));
@@ -205,7 +206,15 @@ namespace Example
                     Ui("life_front", Ui("rootForLife", p.transform).transform, typeof(Image));
                 }, typeof(RectTransform)),
             });
-            Set(factory, "miningEffects", new[] { Prefab("miningPopup", p => Label(Ui("root", p.transform).transform, "Text"), typeof(RectTransform)) });
+            // The pop-up's clip rises on root and, at its end, removes the pop-up.
+            Set(factory, "miningEffects", new[] { Prefab("miningPopup", p =>
+            {
+                GameObject root = Ui("root", p.transform, typeof(Animator), typeof(DestroyGameObject), typeof(ClipEvent));
+                Label(root.transform, "Text");
+                Set(root.GetComponent<DestroyGameObject>(), "_gameObject", p);
+                Set(root.GetComponent<ClipEvent>(), "time", 1.5f);
+                Set(root.GetComponent<ClipEvent>(), "method", "DestroyNow");
+            }, typeof(RectTransform)) });
             Set(factory, "buttonCreateEntity", Prefab("ButtonCreateEntity", p =>
             {
                 ButtonActorInfo info = p.GetComponent<ButtonActorInfo>();
@@ -227,7 +236,17 @@ namespace Example
             Set(factory, "selectedBuildingPrefab", Prefab("selection", p => { }));
             Set(factory, "entityAdditionPrefabs", new[]
             {
-                Prefab("ExplosionAndFire", p => { }, typeof(ParticleSystem)),
+                // Made on the hidden ruin of the main building: the fire's first play, at that moment, is
+                // skipped; it burns when the ruin shows, and the blast removes itself after its flash.
+                Prefab("ExplosionAndFire", p =>
+                {
+                    Set(p.GetComponent<PlayToParticles>(), "skipFirstPlay", true);
+                    Set(p.GetComponent<PlayToParticles>(), "systems", new[] { p.GetComponent<ParticleSystem>() });
+                    Set(p.GetComponent<ClipEvent>(), "method", "Play");
+                    GameObject blast = Obj("Blast", p.transform, typeof(ParticleSystem), typeof(DestroyMyself), typeof(ClipEvent));
+                    Set(blast.GetComponent<ClipEvent>(), "time", 2f);
+                    Set(blast.GetComponent<ClipEvent>(), "method", "DestroyNow");
+                }, typeof(ParticleSystem), typeof(PlayToParticles), typeof(ClipEvent)),
                 Prefab("FOWPlane", p => { }, typeof(FOWPlaneController)),
                 Prefab("BuildingDirt", p => { }),
                 null,

@@ -3,6 +3,7 @@
 // copy), and each copy adds its call to its own Button on Awake.
 using System;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,12 +29,21 @@ namespace Example
                 if (m.Name != method)
                     continue;
                 ParameterInfo[] ps = m.GetParameters();
+                object[] args;
                 if (ps.Length == 0 && objectArg == null && arg == string.Empty)
-                    m.Invoke(target, null);
+                    args = null;
                 else if (ps.Length == 1)
-                    m.Invoke(target, new[] { objectArg != null ? objectArg : Convert.ChangeType(arg, ps[0].ParameterType) });
+                    args = new[] { objectArg != null ? objectArg : Convert.ChangeType(arg, ps[0].ParameterType) };
                 else
                     continue;
+                try
+                {
+                    m.Invoke(target, args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
                 return;
             }
             Debug.LogError("ClickCall: no " + method + " on " + target);

@@ -3,6 +3,8 @@
 // server info and the buttons, each wired to the handler the scene's listener calls.
 using System;
 using Scripts.Common;
+using Scripts.Core;
+using Scripts.Core.Common;
 using Scripts.Core.SfxHelper;
 using Scripts.Scenes.Battle;
 using Scripts.Scenes.Lobby;
@@ -23,6 +25,10 @@ namespace Example
             // The lobby is laid out in screen pixels: the camera shows one screen a world unit a pixel.
             Camera camera = MainCamera(new Vector3(0f, 0f, -10f));
             camera.orthographicSize = Screen.height / 2f;
+            Set(camera.gameObject.AddComponent<MoveCameraFOV>(), "fovStart", 40f);
+            Set(camera.GetComponent<MoveCameraFOV>(), "fovEnd", 60f);
+            Set(camera.GetComponent<MoveCameraFOV>(), "time", 1.5f);
+            Set(Root("Sky", typeof(PositionTranslator)).GetComponent<PositionTranslator>(), "from", camera.transform);
             Transform points = Root("LookPoints").transform;
             var lookPoints = new Transform[LOOK_POINTS];
             for (int i = 0; i < LOOK_POINTS; i++)
@@ -56,11 +62,14 @@ namespace Example
             Button restoreButton = LBtn(restore.transform, "ButtonRestorePurchases", "lobby_restore_purchases", restorer.RestorePurchasesNow);
             Set(restorer, "purchaseItems", new[] { new RestorePurchaseSystem.PurchaseItem { ProductId = Constants.PURCHASE_ITEM_UNLOCK_FRACTION_CIRCUS_ID, UnblockedItemId = Constants.BUY_FRACTION_CIRCUS_TOKEN } });
             Set(restorer, "restorePurchaseButton", restoreButton.gameObject);
-            Set(restorer, "waitingIcon", Off(Ui("WaitingIcon", restore.transform, typeof(Image))));
+            GameObject spinner = Off(Ui("WaitingIcon", restore.transform, typeof(Image), typeof(ConstRotation)));
+            spinner.GetComponent<ConstRotation>().Axis = new Vector3(0f, 0f, -1f);
+            spinner.GetComponent<ConstRotation>().Angle = 180f;
+            Set(restorer, "waitingIcon", spinner);
             Set(restorer, "afterReactionObject", lobby.gameObject);
             Set(restorer, "afterReactionFuncName", "OnUpdateAfterRestorePurchasing");
 
-            var spells = new FractionSpellInfo[3];
+            var spells = new FractionSpellInfo[4];
             for (int i = 0; i < spells.Length; i++)
             {
                 int index = i;
@@ -75,7 +84,8 @@ namespace Example
 
             var active = new GameObject[LOOK_POINTS];
             var passive = new GameObject[LOOK_POINTS];
-            Transform nav = Ui("NavigationPanel", canvas).transform;
+            Transform nav = Ui("NavigationPanel", canvas, typeof(StartMover)).transform;
+            Set(nav.GetComponent<StartMover>(), "startAnchoredPos", new Vector2(0f, -400f));
             for (int i = 0; i < LOOK_POINTS; i++)
             {
                 int index = i;
@@ -86,8 +96,11 @@ namespace Example
             Button shopButton = LBtn(canvas, "ButtonShop", "lobby_shop", () => lobby.OnGoToLookPoint(4));
             Button cancel = LBtn(canvas, "ButtonCancelFight", "lobby_cancel_fight", lobby.OnPressedCancelFight);
             GameObject blur = Ui("BlurMask", canvas, typeof(Image), typeof(GrabPass));
-            GameObject comingSoon = Ui("ComingSoonPopup", canvas);
+            GameObject comingSoon = Ui("ComingSoonPopup", canvas, typeof(PlayToSounds), typeof(ClipEvent));
             Label(comingSoon.transform, "Text", "lobby_coming_soon");
+            Set(comingSoon.GetComponent<PlayToSounds>(), "skipFirstPlay", true);
+            Set(comingSoon.GetComponent<PlayToSounds>(), "sounds", new[] { Sound("SoundComingSoon", null, typeof(SoundWrapper)).GetComponent<SoundWrapper>() });
+            Set(comingSoon.GetComponent<ClipEvent>(), "method", "PlaySound");
             GameObject shop = BuildShop(canvas, top);
 
             Set(lobby, "lookPoints", lookPoints);
@@ -112,6 +125,14 @@ namespace Example
             Button b = Btn(parent, name, textId, onClick);
             Set(b.gameObject.AddComponent<SoundButtonPlayByName>(), "soundObjectName", "SoundClick");
             return b;
+        }
+
+        // A close button hides its popup through the scene's SetEnableObject.
+        static void Hider(GameObject popup, Button close)
+        {
+            SetEnableObject hide = close.gameObject.AddComponent<SetEnableObject>();
+            Set(hide, "gameObjects", new[] { popup });
+            close.onClick.AddListener(() => hide.Disable());
         }
 
         static FractionSelectorController BuildFractionSelector(GameObject go, Transform canvas, LobbyController lobby, UpgradeFractionPopup upgrade)
@@ -188,7 +209,7 @@ namespace Example
             Set(unit, "cameraRoot", cameraRoot);
             Set(unit, "rootForUnitView", Obj("UnitViewRoot", unitGo.transform).transform);
             Set(unit, "unitTr", Obj("UnitPose", unitGo.transform).transform);
-            LBtn(unitGo.transform, "ButtonClose", "lobby_close", () => unitGo.SetActive(false));
+            Hider(unitGo, LBtn(unitGo.transform, "ButtonClose", "lobby_close", null));
             Off(unitGo);
 
             GameObject go = Ui("UpgradeFractionPopup", canvas, typeof(UpgradeFractionPopup));
@@ -211,7 +232,7 @@ namespace Example
             Set(line, "unitSpentValue", Label(row.transform, "Spent"));
             Off(row);
             Set(popup, "unitInfoPrefab", row);
-            LBtn(go.transform, "ButtonClose", "lobby_close", () => go.SetActive(false));
+            Hider(go, LBtn(go.transform, "ButtonClose", "lobby_close", null));
             return Off(go).GetComponent<UpgradeFractionPopup>();
         }
 

@@ -6,6 +6,7 @@ using Core.Game.Network.Arena;
 using Core.Game.Network.Arena.Handlers;
 using Core.Game.Network.Common;
 using Core.Game.Network.Meta;
+using Scripts;
 using Scripts.Common;
 using Scripts.Common.Data;
 using Scripts.Common.TutorialSystem;
@@ -29,6 +30,9 @@ namespace Example
             BuildGlobalObjects();
             Root("PreloaderContextRoot", typeof(PreloaderContextRoot));
             Root("PreloaderController", typeof(PreloaderController));
+            UniLuaTest lua = Root("UniLuaTest", typeof(UniLuaTest)).GetComponent<UniLuaTest>();
+            Set(lua, "i1", 2);
+            Set(lua, "i2", 3);
 
             Transform canvas = Root("CanvasPreloader", typeof(RectTransform)).transform;
             Text loading = Label(canvas, "TextLoading", "preloader_loading");

@@ -29,7 +29,6 @@ namespace UnityEngine
             Runtime.Clear();
             SceneManagement.SceneManager.Reset();
             Resources.registered.Clear();
-            Physics.Reset();
             Time.Reset();
             Input.mousePosition = Vector3.zero;
             PlayerPrefs.Load();

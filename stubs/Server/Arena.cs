@@ -17,10 +17,8 @@ namespace Server
     public class Arena
     {
         public const int TICK_MS = 200;
-        private const int START_MONEY = 100;
         private const int CELL = 60;
         private const int BUILDING_RADIUS = 60;
-        private const int BUILD_MS = 5000;
         private const int UNIT_MS = 3000;
         private const int MAX_QUEUE = 3;
         private const int MINE_STACK = 10;
@@ -51,7 +49,7 @@ namespace Server
         public bool Running, Finished;
 
         private readonly Catalog catalog;
-        private readonly int battleSeconds;
+        private readonly ServerSettings settings;
         private readonly bool botActive;
         private readonly Dictionary<long, int> money = new Dictionary<long, int>();
         private readonly List<Actor> actors = new List<Actor>();
@@ -61,15 +59,15 @@ namespace Server
         // mode: "pvp", "bot", "phase_1" or "phase_2". The first player's base is at the top rows (small
         // y), the second player's is mirrored at the bottom rows; the client shows the first player
         // inverted, so bot arenas list the bot first.
-        public Arena(Catalog catalog, List<Player> players, string mode, int battleSeconds)
+        public Arena(Catalog catalog, List<Player> players, string mode, ServerSettings settings)
         {
             this.catalog = catalog;
-            this.battleSeconds = battleSeconds;
+            this.settings = settings;
             Players = players;
             botActive = mode == "bot";
             foreach (var p in players)
             {
-                money[p.Id] = START_MONEY;
+                money[p.Id] = settings.StartMoney;
                 Fractions[p.Id] = p.Fraction;
                 Tokens[p.Id] = Guid.NewGuid().ToString("N");
                 AddBuilding(p, catalog.MainBuilding(p.Fraction), Row(p, 1), Col(p, 8), 0, false);
@@ -113,7 +111,7 @@ namespace Server
             {
                 Running = true;
                 startedAt = now;
-                finishedAt = now + battleSeconds * 1000L;
+                finishedAt = now + settings.BattleSeconds * 1000L;
                 nextBotThink = now + BOT_THINK_MS;
             }
         }
@@ -128,7 +126,7 @@ namespace Server
             return p == Players[0] ? j : 16 - j;
         }
 
-        private Actor AddBuilding(Player p, long typeId, int i, int j, long now, bool construct)
+        private void AddBuilding(Player p, long typeId, int i, int j, long now, bool construct)
         {
             var a = new Actor
             {
@@ -138,13 +136,12 @@ namespace Server
             actors.Add(a);
             if (construct)
             {
-                AddProcess(a, "UNDER_CONSTRUCTION", ("startedAt", now), ("finishedAt", now + BUILD_MS));
+                AddProcess(a, "UNDER_CONSTRUCTION", ("startedAt", now), ("finishedAt", now + settings.BuildMs));
             }
             else
             {
                 Complete(a, now);
             }
-            return a;
         }
 
         private void AddProcess(Actor a, string type, params (string, object)[] values)
@@ -297,13 +294,14 @@ namespace Server
                 long typeId = b.Queue[0];
                 b.Queue.RemoveAt(0);
                 double dir = b.OwnerId == Players[0].Id ? 1 : -1;
-                actors.Add(new Actor
+                var unit = new Actor
                 {
                     Id = nextId++, Type = "UNIT", TypeId = typeId, OwnerId = b.OwnerId, ProducedFromId = b.Id,
                     X = b.X, Y = b.Y + dir * (BUILDING_RADIUS + catalog.Number(typeId, "widthRadius")), LookY = dir,
                     Life = catalog.Number(typeId, "hitPoints")
-                });
-                AddProcess(actors[actors.Count - 1], "UNIT_BASIC_LOGIC", ("actionType", "IDLE"));
+                };
+                AddProcess(unit, "UNIT_BASIC_LOGIC", ("actionType", "IDLE"));
+                actors.Add(unit);
                 mk["startedAt"] = mk["finishedAt"] = null;
             }
             if (mk["startedAt"] == null && b.Queue.Count > 0)
@@ -338,7 +336,7 @@ namespace Server
                 u.LookX = (target.X - u.X) / d;
                 u.LookY = (target.Y - u.Y) / d;
             }
-            if (d <= reach)
+            if (d < reach + 1)
             {
                 logic["actionType"] = "ATTACK";
                 if (now >= u.NextHitAt)

@@ -25,6 +25,8 @@ namespace Server
         public int HttpPort = 7003;
         public string Secret = "stand-in-secret";
         public int BattleSeconds = 300;
+        public int StartMoney = 100;
+        public int BuildMs = 5000;
     }
 
     public class Connection
@@ -112,6 +114,8 @@ namespace Server
             this.settings = settings;
         }
 
+        // Read when an arena is made, so a test may change them before a battle starts.
+        public ServerSettings Settings => settings;
         public int MetaPort { get; private set; }
         public int ArenaPort { get; private set; }
         public int HttpPort { get; private set; }
@@ -342,7 +346,7 @@ namespace Server
 
         private Arena NewArena(List<Player> arenaPlayers, string mode)
         {
-            var a = new Arena(catalog, arenaPlayers, mode, settings.BattleSeconds);
+            var a = new Arena(catalog, arenaPlayers, mode, settings);
             arenas.Add(a);
             return a;
         }
@@ -455,17 +459,20 @@ namespace Server
                 {
                     return;
                 }
-                string body;
-                using (var r = new StreamReader(ctx.Request.InputStream))
+                try
                 {
-                    body = await r.ReadToEndAsync();
+                    string body = await new StreamReader(ctx.Request.InputStream).ReadToEndAsync();
+                    var form = body.Split('&', StringSplitOptions.RemoveEmptyEntries).Select(f => f.Split('=', 2))
+                        .ToDictionary(f => WebUtility.UrlDecode(f[0]), f => WebUtility.UrlDecode(f.Length > 1 ? f[1] : ""));
+                    var answer = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(Analytics(form)));
+                    ctx.Response.ContentType = "application/json";
+                    ctx.Response.OutputStream.Write(answer);
+                    ctx.Response.Close();
                 }
-                var form = body.Split('&', StringSplitOptions.RemoveEmptyEntries).Select(f => f.Split('=', 2))
-                    .ToDictionary(f => WebUtility.UrlDecode(f[0]), f => WebUtility.UrlDecode(f.Length > 1 ? f[1] : ""));
-                var answer = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(Analytics(form)));
-                ctx.Response.ContentType = "application/json";
-                ctx.Response.OutputStream.Write(answer);
-                ctx.Response.Close();
+                catch (Exception e)
+                {
+                    Console.WriteLine("http request dropped: " + e.Message);
+                }
             }
         }
 

@@ -188,10 +188,10 @@ namespace Scripts.Core
                 RaycastHit hit;
                 if (Physics.Raycast(ray, out hit))
                 {
-                    // A hit on a Cell leaves cellPos at (0,0); only hits on other colliders are
+                    // A hit on a Cell takes its grid position; hits on other colliders are
                     // converted to grid coordinates.
-                    cellPos = Vector2Int.zero;
                     ICell cell = hit.collider.gameObject.GetComponent<Cell>();
+                    cellPos = cell != null ? cell.Pos : Vector2Int.zero;
                     if (cell == null)
                     {
                         var position = hit.point;

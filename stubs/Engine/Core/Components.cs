@@ -94,17 +94,9 @@ namespace UnityEngine
 
     public sealed class Rigidbody : Component
     {
-        public Vector3 velocity;
-
-        // An impulse (unit mass) away from the explosion, falling off linearly to zero at the radius.
+        // No physics is simulated: the force is taken and nothing moves.
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
         {
-            Vector3 d = transform.position - explosionPosition;
-            float distance = d.magnitude;
-            if (explosionRadius > 0f && distance > explosionRadius)
-                return;
-            float falloff = explosionRadius > 0f ? 1f - distance / explosionRadius : 1f;
-            velocity += d.normalized * (explosionForce * falloff);
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's coroutine types: Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame,
 // CustomYieldInstruction and AsyncOperation (the handle of a scene load).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 

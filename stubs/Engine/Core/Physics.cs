@@ -1,8 +1,7 @@
 // Stand-in for UnityEngine's physics queries: Collider, BoxCollider, SphereCollider, Ray, RaycastHit, Collision and
-// Physics.Raycast. A collider is an axis-aligned box or a sphere around its transform; nothing moves by itself, but
-// colliders that start touching (one of them with a Rigidbody) receive OnCollisionEnter once per contact.
+// Physics.Raycast. A collider is an axis-aligned box or a sphere around its transform; nothing moves and no collisions
+// are simulated (Collision is only the type OnCollisionEnter is written with).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -94,15 +93,11 @@ namespace UnityEngine
 
     public sealed class Collision
     {
-        internal Collision(GameObject other) { gameObject = other; }
-
         public GameObject gameObject { get; }
     }
 
     public static class Physics
     {
-        static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
-
         // The nearest enabled collider on an active object that the ray meets within the distance and the layer mask.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -1)
         {
@@ -116,41 +111,5 @@ namespace UnityEngine
                 }
             return hitInfo.collider != null;
         }
-
-        // Sends OnCollisionEnter to both sides of every contact that began since the last frame.
-        internal static void DetectContacts()
-        {
-            List<Collider> all = new List<Collider>();
-            List<bool> bodies = new List<bool>();
-            foreach (Collider c in Runtime.FindObjects<Collider>())
-                if (c.enabled)
-                {
-                    all.Add(c);
-                    bodies.Add(c.gameObject.GetComponent<Rigidbody>() != null);
-                }
-            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < all.Count; i++)
-                for (int j = 0; bodies[i] && j < all.Count; j++)
-                {
-                    Collider a = all[i], b = all[j];
-                    if (bodies[j] && j <= i || a.gameObject == b.gameObject || !Touch(a, b))
-                        continue;
-                    now.Add((a, b));
-                    if (contacts.Contains((a, b)))
-                        continue;
-                    a.gameObject.SendMessage("OnCollisionEnter", new Collision(b.gameObject), SendMessageOptions.DontRequireReceiver);
-                    b.gameObject.SendMessage("OnCollisionEnter", new Collision(a.gameObject), SendMessageOptions.DontRequireReceiver);
-                }
-            contacts.Clear();
-            contacts.UnionWith(now);
-        }
-
-        static bool Touch(Collider a, Collider b)
-        {
-            Vector3 d = a.WorldCenter - b.WorldCenter, s = a.HalfExtents + b.HalfExtents;
-            return Math.Abs(d.x) <= s.x && Math.Abs(d.y) <= s.y && Math.Abs(d.z) <= s.z;
-        }
-
-        internal static void Reset() { contacts.Clear(); }
     }
 }

@@ -194,6 +194,8 @@ namespace UnityEngine
         internal static void SendMessage(GameObject g, string name, object value, SendMessageOptions options)
         {
             bool received = false;
+            if (!Live(g))
+                return;
             foreach (MonoBehaviour mb in Behaviours(g))
             {
                 MethodInfo m = FindMethod(mb.GetType(), name, 1);
@@ -515,7 +517,8 @@ namespace UnityEngine
             list = new List<FieldInfo>();
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(AllInstance))
-                    if (!f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (!f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+                        && (t.Assembly == typeof(Runtime).Assembly || f.IsPublic && !f.IsInitOnly || f.IsDefined(typeof(SerializeField))))
                         list.Add(f);
             fields[type] = list;
             return list;
@@ -582,7 +585,15 @@ namespace UnityEngine
             Scene old = activeScene;
             activeScene = new Scene(name);
             if (scenes.TryGetValue(name, out Action build))
-                build();
+            {
+                // As a scene is read before it wakes: every field is set before the first Awake.
+                suspended++;
+                try { build(); }
+                finally { suspended--; }
+                foreach (GameObject g in objects.ToArray())
+                    if (g.transform.parentPart == null)
+                        Activate(g);
+            }
             else
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered.");
             if (op != null)
@@ -623,7 +634,6 @@ namespace UnityEngine
             }
             List<MonoBehaviour> running = Running(true);
             Broadcast(running, "FixedUpdate");
-            Physics.DetectContacts();
             Broadcast(running, "Update");
             RunInvokes();
             RunCoroutines(false);

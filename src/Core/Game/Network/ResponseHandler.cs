@@ -70,7 +70,7 @@ namespace Core.Game.Network
 
 			var payload = (INetworkPayload)reader.ReadValue(handlers[0].GetPayloadType(), true);
 			
-			foreach (var handler in handlers)
+			foreach (var handler in handlers.ToArray())
 			{
 				handler.Handle(session, timeMillis, payload);
 			}

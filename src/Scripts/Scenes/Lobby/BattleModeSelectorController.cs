@@ -56,7 +56,7 @@ namespace Scripts.Scenes.Lobby
 
             currentSelectedModeButton.gameObject.SetActive(true);
             ShowButtons (false);
-			CurrentSelectedMode.text = buttonModes [mode].transform.GetComponentInChildren<Text> ().text;
+			CurrentSelectedMode.text = buttonModes [mode].transform.GetComponentInChildren<Text> (true).text;
 
 			// Saving on every selection makes the last pick the default on the next launch.
 			PlayerPrefs.SetInt (BATTLE_MODE_KEY, SelectedMode);
@@ -73,13 +73,13 @@ namespace Scripts.Scenes.Lobby
 				// Modes 1, 2 and 3 are always greyed out and non-interactive; only the remaining
 				// ones can be chosen.
 				if(i == 2 || i == 1 || i == 3){
-					buttonModes[i].transform.GetComponentInChildren<Text>().color = Color.gray;
+					buttonModes[i].transform.GetComponentInChildren<Text>(true).color = Color.gray;
 					buttonModes[i].interactable = false;
 				}
 				else{
 					buttonModes[i].interactable = true;
 					// The current mode is white and the other selectable modes are yellow.
-					buttonModes[i].transform.GetComponentInChildren<Text>().color = (i == SelectedMode) ? Color.white : Color.yellow;
+					buttonModes[i].transform.GetComponentInChildren<Text>(true).color = (i == SelectedMode) ? Color.white : Color.yellow;
 				}
             }
         }

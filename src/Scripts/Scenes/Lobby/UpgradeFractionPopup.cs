@@ -66,7 +66,7 @@ namespace Scripts.Scenes.Lobby
 		private ItemData[] GetUnitsMyFraction (int fractionIndex)
 		{
 			ItemData[] ree = new ItemData[]{};
-			string frAlias = string.Empty;
+			string frAlias = FindObjectOfType<FractionSelectorController> ().fractionsData [fractionIndex].Alias;
 			List<ItemData> recepts = new List<ItemData>();
 			foreach (var id in gameData.Items)
 			{

@@ -107,6 +107,9 @@ namespace Scripts.Scenes.Preloader
 			// Unsubscribes first so a repeated init event cannot run the scene switch twice.
 			serverConnectionWrapper.OnInitHandler -= OnServerInitHandler;
 			AnalyticsWrapper.SendEvent ("show_preloader", "step", 5);
+			// A failed connect comes with a null payload; ErrorMessageController shows its popup.
+			if (!success)
+				return;
 			OnGetCurArenaResponse (payload);
 		}
 

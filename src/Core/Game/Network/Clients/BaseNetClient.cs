@@ -105,7 +105,16 @@ namespace Core.Game.Network.Clients
         {
             lock (_locker)
             {
-                int bytesReceived = _clientSocket.EndReceive(result);
+                int bytesReceived;
+                try
+                {
+                    bytesReceived = _clientSocket.EndReceive(result);
+                }
+                catch (Exception)
+                {
+                    // Closed while the read was pending: the socket is gone, nothing more comes.
+                    return;
+                }
                 if (bytesReceived <= 0)
                     return;
                 var bytes = new byte[bytesReceived];

@@ -83,7 +83,7 @@ namespace Core.Game.Network.Meta
 		/// </summary>
 		public void Connect()
 		{
-			_lastPingTimeMs = 0;
+			_lastPingTimeMs = TimeManager.SupposedTimeMs;
 			
 			initHandlers();
 			
@@ -195,8 +195,8 @@ namespace Core.Game.Network.Meta
 		}
 
 		/// <summary>
-		/// Waits 2 s, then pings every PingIntervalSeconds. With _lastPingTimeMs reset to 0 by
-		/// Connect, the first check compares the full SupposedTimeMs against the limit.
+		/// Waits 2 s, then pings every PingIntervalSeconds; closes the socket once more than
+		/// MaxPingIntervalSeconds have passed since Connect or the last ping.
 		/// </summary>
 		IEnumerator PingCoroutine()
 		{
