@@ -38,6 +38,8 @@ namespace Example
             }
 
             Transform canvas = Root("CanvasMainGUI", typeof(RectTransform)).transform;
+            // The blur lies under the lobby's panels.
+            GameObject blur = Ui("BlurMask", canvas, typeof(Image), typeof(GrabPass));
             Transform top = Ui("TopPanel", canvas).transform;
             // The carousel starts before the controller that asks it for the current faction.
             GameObject selector = Ui("FractionSelector", canvas, typeof(FractionSelectorController));
@@ -95,7 +97,6 @@ namespace Example
             }
             Button shopButton = LBtn(canvas, "ButtonShop", "lobby_shop", () => lobby.OnGoToLookPoint(4));
             Button cancel = LBtn(canvas, "ButtonCancelFight", "lobby_cancel_fight", lobby.OnPressedCancelFight);
-            GameObject blur = Ui("BlurMask", canvas, typeof(Image), typeof(GrabPass));
             GameObject comingSoon = Ui("ComingSoonPopup", canvas, typeof(PlayToSounds), typeof(ClipEvent));
             Label(comingSoon.transform, "Text", "lobby_coming_soon");
             Set(comingSoon.GetComponent<PlayToSounds>(), "skipFirstPlay", true);
@@ -104,7 +105,8 @@ namespace Example
             GameObject shop = BuildShop(canvas, top);
 
             Set(lobby, "lookPoints", lookPoints);
-            Set(lobby, "moveBlurMaskBefore", new Transform[0]);
+            // The factions view keeps its spell cards above the blur.
+            Set(lobby, "moveBlurMaskBefore", new[] { null, spells[0].transform });
             Set(lobby, "activeButtons", active);
             Set(lobby, "passiveButtons", passive);
             Set(lobby, "buttonCancelFight", cancel.gameObject);
