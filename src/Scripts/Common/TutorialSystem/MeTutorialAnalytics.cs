@@ -80,7 +80,7 @@ namespace Scripts.Common.TutorialSystem
 
         public void AddTutorialStep(int step)
         {
-            var trimedArr = this.tutorialPath.Split(new char[] { ',' });
+            var trimedArr = this.tutorialPath.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             var trimList = new List<String>(trimedArr);
             int findIndex = -1;
 
@@ -95,9 +95,9 @@ namespace Scripts.Common.TutorialSystem
 
             if (findIndex != -1)
             {
-                // Going back to a step already seen cuts the path after it. For "1,2,3,4" and step
-                // 2, the list becomes "1,2,4" and then "1,2,4,2".
-                trimList.RemoveRange(findIndex, (trimList.Count - findIndex - 1));
+                // Going back to a step already seen cuts the path back to it: for "1,2,3,4" and
+                // step 2, the list becomes "1" and then "1,2".
+                trimList.RemoveRange(findIndex, (trimList.Count - findIndex));
             }
             trimList.Add(step.ToString());
             this.tutorialPath = string.Join(",", trimList.ToArray());
