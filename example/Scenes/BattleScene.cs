@@ -138,7 +138,8 @@ namespace Example
 
             GameObject problems = Ui("NetworkProblemsPopup", canvas.transform);
             Label(problems.transform, "Text", "battle_network_problems");
-            NetworkProblemsController watch = Root("NetworkProblemsController", typeof(NetworkProblemsController)).GetComponent<NetworkProblemsController>();
+            // The watch sits on the upper panel by its ping and FPS texts, so the results state stops it with the panel.
+            NetworkProblemsController watch = Obj("NetworkProblemsController", up, typeof(NetworkProblemsController)).GetComponent<NetworkProblemsController>();
             Set(watch, "networkProblemsPopup", problems);
             Set(watch, "gameFieldObject", field.gameObject);
             Set(watch, "pingValue", ping);

@@ -102,6 +102,7 @@ namespace Scripts.Core
                     preBContr = battleViewFactory.AttachPreBuildingMode(potentialEntity);
                 }
                 preBContr.OnPressButton += PreBContr_OnPressButton;
+                OnBeginDragEvent();
             }
 
             private void PreBContr_OnPressButton(bool createNow, Vector2Int pos)
