@@ -78,11 +78,12 @@ namespace Tests.Battle
             Assert.True(cannon.transform.Find("boom").GetComponent<ParticleSystem>().isPlaying);
             Assert.InRange(clown.transform.position.y - cannon.transform.position.y, -0.5f, 0.5f);
             float highest = 0;
-            RunUntil(() =>
+            for (int frame = 0; frame < 18; frame++)
             {
+                EngineHost.RunFrame(1f / 30);
+                System.Threading.Thread.Sleep(33);
                 highest = System.Math.Min(highest, model.localPosition.z);
-                return false;
-            }, 0.6f);
+            }
             Assert.InRange(highest, -1f, -0.8f);
             Assert.Equal(0f, model.localPosition.z);
             Assert.True(clown.transform.position.y > cannon.transform.position.y + 1f);
