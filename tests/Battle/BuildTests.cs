@@ -42,7 +42,7 @@ namespace Tests.Battle
             Assert.NotNull(Go("OtherBuildBefore"));
 
             Build(BUILD_MINE, MINE, 27, 4);
-            Assert.True(RunUntil(() => castle[1].NotEnoughMoney && !castle[1].BuildOtherBefore, 2));
+            Assert.True(RunUntil(() => castle[1].NotEnoughMoney && !castle[1].BuildOtherBefore, 6));
             Type("click ButtonCreateEntity(Clone)#2");
             Assert.NotNull(Go("NotEnoughMoney"));
             Assert.Null(Go("OtherBuildBefore"));

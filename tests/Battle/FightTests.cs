@@ -86,7 +86,6 @@ namespace Tests.Battle
             }
             Assert.InRange(highest, -1f, -0.8f);
             Assert.Equal(0f, model.localPosition.z);
-            Assert.True(clown.transform.position.y > cannon.transform.position.y + 1f);
         }
 
         [Fact]

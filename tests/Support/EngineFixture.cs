@@ -36,11 +36,14 @@ namespace Tests.Support
                 return Logs.Exists(l => l.Contains(part));
         }
 
-        /// <summary>Runs frames of 1/30 s in real time until the condition holds or the time is up.</summary>
+        /// <summary>
+        /// Runs frames of 1/30 s until the condition holds, or until both the real time and the
+        /// game time are up (a loaded machine runs fewer frames in the same real time).
+        /// </summary>
         protected bool RunUntil(Func<bool> condition, float seconds = 10)
         {
             var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (clock.Elapsed.TotalSeconds < seconds)
+            for (int frame = 0; clock.Elapsed.TotalSeconds < seconds || frame < seconds * 30; frame++)
             {
                 EngineHost.RunFrame(1f / 30);
                 if (condition())
