@@ -161,7 +161,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public static GameObject Find(string name) { return Runtime.Find(name); }
-        public static GameObject FindWithTag(string tag) { GameObject[] all = FindGameObjectsWithTag(tag); return all.Length > 0 ? all[0] : null; }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Runtime.FindWithTag(tag); }
     }
 }

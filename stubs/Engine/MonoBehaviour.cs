@@ -24,7 +24,6 @@ namespace UnityEngine
                 Runtime.StopCoroutines(this, routine);
         }
 
-        public void StopAllCoroutines() { Runtime.StopCoroutines(this, null); }
 
         public void Invoke(string methodName, float time) { Runtime.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Runtime.AddInvoke(this, methodName, time, repeatRate); }

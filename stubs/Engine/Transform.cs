@@ -52,7 +52,6 @@ namespace UnityEngine
         public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
         public void Translate(float x, float y, float z) { position += rotation * new Vector3(x, y, z); }
 
-        public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up); }
 
         public Transform parent { get { return parentPart; } set { SetParent(value, true); } }
         internal Transform root { get { return parentPart == null ? this : parentPart.root; } }
