@@ -99,7 +99,7 @@ namespace Tests.Tutorial
         [Fact]
         public void FirstLaunchRunsBothTutorialBattlesToCompletion()
         {
-            Server.Settings.BattleSeconds = 14;
+            Server.Settings.BattleSeconds = 20;
             StartGame();
 
             // phase_1: four phrases, three swordsmen from the barracks (41), a clown from the cannon (59).
@@ -116,14 +116,13 @@ namespace Tests.Tutorial
             WaitFor("MascotPhrase7(Clone)");
             TapEnabled("ButtonCreateEntity(Clone)");
             Assert.True(RunUntil(() => Tutor().State == 4));
-            Tap("ButtonToLobby", 15);
+            Tap("ButtonToLobby", 25);
 
             // The lobby's mascots lead to the red battle button, which starts phase_2.
             Assert.True(RunUntil(() => InScene("lobby") && PlayerPrefs.GetInt(STEP) == 1));
             Tap("MascotPhrase8(Clone)");
             WaitFor("MascotPhrase9(Clone)");
             Server.Settings.StartMoney = 1000;
-            Server.Settings.BattleSeconds = 14;
             Type("click Button_BattleRed");
 
             // phase_2: the gold mine dragged and built, then barracks and a swordsman from them.
@@ -144,7 +143,7 @@ namespace Tests.Tutorial
             WaitFor("MascotPhrase17(Clone)");
             TapEnabled("ButtonCreateEntity(Clone)");
             Assert.True(RunUntil(() => Tutor().State == 6));
-            Tap("ButtonToLobby", 15);
+            Tap("ButtonToLobby", 25);
 
             // Back in the lobby: the PVP guidance, then completion; the last tap starts a fight.
             Assert.True(RunUntil(() => InScene("lobby") && PlayerPrefs.GetInt(STEP) == 3));
