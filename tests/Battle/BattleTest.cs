@@ -40,24 +40,6 @@ namespace Tests.Battle
             Assert.True(RunUntil(() => Find<BattleController>() != null && Find<BattleController>().State == GeneralStates.PlayingBattle, 5));
         }
 
-        // A typed command of the example's input, as a player gives it.
-        protected void Type(string line)
-        {
-            var output = new StringWriter();
-            Assert.True(HostInput.Execute(line, output));
-            Assert.Equal(string.Empty, output.ToString());
-        }
-
-        protected static T Find<T>() where T : Object
-        {
-            return Object.FindObjectOfType<T>();
-        }
-
-        protected static GameObject Go(string name)
-        {
-            return GameObject.Find(name);
-        }
-
         protected static string Text(string name)
         {
             return Go(name).GetComponent<Text>().text;

@@ -31,11 +31,6 @@ namespace Tests.Network
             public Type GetPayloadType() { return typeof(EmptyRequestPayload); }
         }
 
-        static T Find<T>() where T : Object
-        {
-            return Object.FindObjectOfType<T>();
-        }
-
         static GameObject ErrorPopup()
         {
             return (GameObject)typeof(ErrorMessageController).GetField("visualRoot", BindingFlags.Instance | BindingFlags.NonPublic)

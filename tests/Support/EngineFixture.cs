@@ -53,6 +53,16 @@ namespace Tests.Support
             return false;
         }
 
+        protected static T Find<T>() where T : UnityEngine.Object
+        {
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        protected static GameObject Go(string name)
+        {
+            return GameObject.Find(name);
+        }
+
         /// <summary>Runs frames covering the given game time.</summary>
         protected void RunFor(float seconds)
         {

@@ -34,6 +34,14 @@ namespace Tests.Support
             EngineHost.LoadScene("preloader");
         }
 
+        /// <summary>A typed command of the example's input, as a player gives it.</summary>
+        protected void Type(string line)
+        {
+            var output = new System.IO.StringWriter();
+            Xunit.Assert.True(HostInput.Execute(line, output));
+            Xunit.Assert.Equal(string.Empty, output.ToString());
+        }
+
         protected static bool InScene(string name)
         {
             return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == name;

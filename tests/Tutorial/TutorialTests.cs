@@ -61,13 +61,6 @@ namespace Tests.Tutorial
             return GameObject.Find(name) != null;
         }
 
-        void Type(string line)
-        {
-            var output = new StringWriter();
-            Assert.True(HostInput.Execute(line, output));
-            Assert.Equal(string.Empty, output.ToString());
-        }
-
         void WaitFor(string name, float seconds = 10)
         {
             Assert.True(RunUntil(() => Shown(name), seconds), name + " is not shown");
@@ -107,12 +100,12 @@ namespace Tests.Tutorial
             for (int step = 0; step < 4; step++)
                 Tap("MascotPhrase" + step + "(Clone)");
             WaitFor("MascotPhrase4(Clone)");
-            Type("click barracks(Clone)");
+            Tap("barracks(Clone)");
             WaitFor("MascotPhrase5(Clone)");
             for (int unit = 0; unit < 3; unit++)
                 TapEnabled("ButtonCreateEntity(Clone)");
             WaitFor("MascotPhrase6(Clone)");
-            Type("click cannon(Clone)");
+            Tap("cannon(Clone)");
             WaitFor("MascotPhrase7(Clone)");
             TapEnabled("ButtonCreateEntity(Clone)");
             Assert.True(RunUntil(() => Tutor().State == 4));
@@ -139,7 +132,7 @@ namespace Tests.Tutorial
             DragTo("ButtonCreateEntity(Clone)#2", 11, 27);
             Tap("MascotPhrase15(Clone)");
             WaitFor("MascotPhrase16(Clone)");
-            Type("click barracks(Clone)");
+            Tap("barracks(Clone)");
             WaitFor("MascotPhrase17(Clone)");
             TapEnabled("ButtonCreateEntity(Clone)");
             Assert.True(RunUntil(() => Tutor().State == 6));
