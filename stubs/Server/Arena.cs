@@ -23,7 +23,6 @@ namespace Server
         private const int MAX_QUEUE = 3;
         private const int MINE_STACK = 10;
         private const int MINE_MS = 4000;
-        private const int BOT_THINK_MS = 5000;
 
         private class Actor
         {
@@ -112,7 +111,7 @@ namespace Server
                 Running = true;
                 startedAt = now;
                 finishedAt = now + settings.BattleSeconds * 1000L;
-                nextBotThink = now + BOT_THINK_MS;
+                nextBotThink = now + settings.BotThinkMs;
             }
         }
 
@@ -271,7 +270,7 @@ namespace Server
             actors.RemoveAll(a => a.Life <= 0);
             if (botActive && now >= nextBotThink)
             {
-                nextBotThink = now + BOT_THINK_MS;
+                nextBotThink = now + settings.BotThinkMs;
                 BotThink(Players.First(p => p.Bot), now);
             }
             ended = fallen.Count > 0 || now >= finishedAt;

@@ -27,6 +27,7 @@ namespace Server
         public int BattleSeconds = 300;
         public int StartMoney = 100;
         public int BuildMs = 5000;
+        public int BotThinkMs = 5000;
     }
 
     public class Connection

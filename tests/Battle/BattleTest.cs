@@ -95,6 +95,7 @@ namespace Tests.Battle
         {
             Server.Settings.StartMoney = money;
             Server.Settings.BuildMs = 300;
+            Server.Settings.BotThinkMs = 3600000; // a bot that stays still: nothing else moves on the field
         }
     }
 }
