@@ -84,6 +84,7 @@ namespace Tests.Tutorial
         // Drags a build button onto cell (x, y), the finger below it as the drag handler expects.
         void DragTo(string button, int x, int y)
         {
+            WaitFor(button.Split('#')[0]);
             Cell cell = Object.FindObjectsOfType<Cell>().First(c => c.Pos == new Vector2Int(x, y));
             Vector3 at = Camera.main.WorldToScreenPoint(cell.transform.position) - Scripts.Common.Constants.DRAGNDROP_FINGER_OFFSET;
             Type(string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2}", button, at.x, at.y));
