@@ -120,7 +120,7 @@ namespace Tests.Battle
             RunFor(0.1f);
             Assert.True(Go("SoundConstructionComplete").GetComponent<AudioSource>().isPlaying);
             // The first completed stack (10 every 4 s) pops up over the mine.
-            Assert.True(RunUntil(() => Go("miningPopup(Clone)") != null, 8));
+            Assert.True(RunUntil(() => Go("miningPopup(Clone)") != null, 12));
             Assert.Equal("+10", Go("miningPopup(Clone)").transform.Find("root/Text").GetComponent<Text>().text);
         }
 

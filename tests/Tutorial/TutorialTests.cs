@@ -98,6 +98,8 @@ namespace Tests.Tutorial
 
             // phase_1: four phrases, three swordsmen from the barracks (41), a clown from the cannon (59).
             Assert.True(RunUntil(() => InScene("battle"), 15));
+            // The field's first tick has come, as a player sees it before reading on.
+            Assert.True(RunUntil(() => Shown("barracks(Clone)") && Shown("cannon(Clone)")));
             for (int step = 0; step < 4; step++)
                 Tap("MascotPhrase" + step + "(Clone)");
             WaitFor("MascotPhrase4(Clone)");
