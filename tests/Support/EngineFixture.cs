@@ -37,8 +37,8 @@ namespace Tests.Support
         }
 
         /// <summary>
-        /// Runs frames of 1/30 s until the condition holds, or until both the real time and the
-        /// game time are up (a loaded machine runs fewer frames in the same real time).
+        /// Runs frames of 1/30 s in real time until the condition holds, or until both the real time
+        /// and the game time are up (a loaded machine runs fewer frames in the same real time).
         /// </summary>
         protected bool RunUntil(Func<bool> condition, float seconds = 10)
         {
@@ -48,7 +48,9 @@ namespace Tests.Support
                 EngineHost.RunFrame(1f / 30);
                 if (condition())
                     return true;
-                System.Threading.Thread.Sleep(5);
+                // Game time keeps no further ahead than real time, as on a device, so the servers keep pace.
+                int ahead = (int)((frame + 1) * 1000 / 30 - clock.ElapsedMilliseconds);
+                System.Threading.Thread.Sleep(Math.Max(ahead, 1));
             }
             return false;
         }
