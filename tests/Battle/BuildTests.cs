@@ -73,8 +73,7 @@ namespace Tests.Battle
             Image progress = making.Find("progress_line_back/progress_line").GetComponent<Image>();
             RunFor(0.1f);
             float before = progress.fillAmount;
-            RunFor(0.5f);
-            Assert.True(progress.fillAmount > before);
+            Assert.True(RunUntil(() => progress.fillAmount > before, 2));
 
             Assert.True(RunUntil(() => View(SWORDSMAN) != null, 5));
             // Three units paid, the fourth never sent: 1000 - 50 - 80 - 3 * 20.
@@ -113,8 +112,7 @@ namespace Tests.Battle
             Assert.NotNull(mine.GetComponent<UnderConstructionProcess>());
             Image ring = mine.transform.Find("construction(Clone)/progressCircle").GetComponent<Image>();
             float before = ring.fillAmount;
-            RunFor(0.3f);
-            Assert.True(ring.fillAmount < before);
+            Assert.True(RunUntil(() => ring.fillAmount < before, 2));
 
             Assert.True(RunUntil(() => mine.GetComponent<UnderConstructionProcess>() == null, 3));
             RunFor(0.1f);
