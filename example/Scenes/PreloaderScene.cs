@@ -90,7 +90,8 @@ namespace Example
             GameObject popup = Ui("ErrorPopup", canvas);
             ErrorMessageController errors = Obj("ErrorMessageController", g, typeof(ErrorMessageController)).GetComponent<ErrorMessageController>();
             Set(errors, "visualRoot", popup);
-            Set(errors, "errorText", Label(popup.transform, "ErrorText", "error_connection"));
+            Label(popup.transform, "TextTitle", "error_connection");
+            Set(errors, "errorText", Label(popup.transform, "ErrorText"));
         }
 
         static void Server<T>(Transform g, string name, int port) where T : MonoBehaviour

@@ -54,14 +54,17 @@ namespace Tests.Battle
             Assert.True(Camera.main.transform.position.y > 1f);
         }
 
-        // The arena connection drops after the first tick; the watch counts game time.
-        NetworkProblemsController DropArena()
+        // The arena connection, or the whole server, drops after the first tick; the watch counts game time.
+        NetworkProblemsController DropArena(bool serverDown = false)
         {
             var watch = Find<NetworkProblemsController>();
             float dropped = 0;
             Find<ArenaTicksScanner>().OnTick += (t, d) => dropped = Time.time;
             Assert.True(RunUntil(() => Text("PingValue").StartsWith("Ping: ") && Text("FpsValue") == "FPS: 30", 3));
-            Find<ArenaServer>().Disconnect();
+            if (serverDown)
+                Server.Stop();
+            else
+                Find<ArenaServer>().Disconnect();
             Assert.True(RunUntil(() => Go("NetworkProblemsPopup") != null, 5));
             Assert.InRange(Time.time - dropped, 3f, 3.1f);
             Assert.Null(Go("GameField"));
@@ -89,6 +92,17 @@ namespace Tests.Battle
             // The arena has ended on the server by now (real time).
             System.Threading.Thread.Sleep(1500);
             Assert.True(RunUntil(() => InScene("lobby"), 5));
+        }
+
+        [Fact]
+        public void RecoveryWithTheServerDownKeepsTheGameWithTheErrorPopup()
+        {
+            EnterBattle();
+            DropArena(serverDown: true);
+            Assert.True(RunUntil(() => Go("ErrorPopup") != null, 5));
+            RunFor(1f);
+            Assert.True(InScene("battle"));
+            Assert.NotEqual("", Text("ErrorText"));
         }
     }
 }

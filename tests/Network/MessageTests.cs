@@ -136,8 +136,13 @@ namespace Tests.Network
         {
             var head = Receive(peer, 4);
             Array.Reverse(head);
-            var body = new MemoryStream(Receive(peer, BitConverter.ToInt32(head, 0)));
-            return new MsgPackReader(body, new SerializationContext(), Endianness.BigEndian).ReadInt32();
+            byte[] body = Receive(peer, BitConverter.ToInt32(head, 0));
+            // The length counts the bytes written: id, session, name and payload end the frame.
+            var values = new MessagePack.MessagePackReader(body);
+            for (int i = 0; i < 4; i++)
+                values.Skip();
+            Assert.True(values.End);
+            return new MsgPackReader(new MemoryStream(body), new SerializationContext(), Endianness.BigEndian).ReadInt32();
         }
 
         static byte[] Receive(Socket peer, int count)

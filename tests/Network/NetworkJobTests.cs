@@ -92,6 +92,7 @@ namespace Tests.Network
             meta.Send(new GetCurrentArenaRequest());
 
             Assert.True(RunUntil(() => ErrorPopup().activeSelf, 5));
+            Assert.Equal("getCurrentArena: no valid session", Go("ErrorText").GetComponent<UnityEngine.UI.Text>().text);
         }
 
         [Fact]

@@ -129,6 +129,7 @@ namespace Tests.Start
             Assert.Equal("Загрузка...", loading.GetComponent<Text>().text);
             Assert.Equal("Cyrillic", loading.GetComponent<Text>().font.name);
             Assert.Equal("logo_ru", GameObject.Find("LogoRu").GetComponent<Image>().sprite.name);
+            Assert.Null(GameObject.Find("Logo"));
             loading.GetComponent<LocalizeText>().Id = "no_such_text";
             Assert.Equal(LocalizationManager.TEXT_NOT_DEFINED, loading.GetComponent<Text>().text);
 

@@ -61,6 +61,7 @@ namespace Scripts.Common
             // The cast throws InvalidCastException if any payload other than ServerErrorPayload
             // reaches this handler.
             ServerErrorPayload spayload = (ServerErrorPayload)payload;
+            errorText.text = spayload.message;
         }
 
         public Type GetPayloadType()

@@ -1,6 +1,7 @@
 /*
  * Activates this object only when every listed LocalizeSprite has hidden its own object, meaning
- * no language variant applies. An empty array counts as all hidden (0 == 0).
+ * no language variant applies, and deactivates it otherwise. An empty array counts as all hidden
+ * (0 == 0).
  */
 using UnityEngine;
 
@@ -27,6 +28,10 @@ namespace Scripts.Core.Localizations
       if (sum == localizeSprites.Length)
       {
         gameObject.SetActive(true);
+      }
+      else
+      {
+        gameObject.SetActive(false);
       }
     }
   }

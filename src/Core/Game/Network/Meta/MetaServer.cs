@@ -165,9 +165,7 @@ namespace Core.Game.Network.Meta
 
 				writer.WriteValue(request.GetPayload(), request.GetPayloadType());
 				
-				// GetBuffer returns the whole internal buffer, which can be longer than the
-				// written length, so trailing zero bytes may be sent.
-				Send(message.GetBuffer());
+				Send(message.ToArray());
 			}
 		}
 		

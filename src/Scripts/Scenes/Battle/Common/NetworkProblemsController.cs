@@ -163,6 +163,9 @@ namespace Scripts.Scenes.Battle.Common
             // Each callback unsubscribes itself first, so a later init or connect does not call it
             // again.
             this.serverConnectionWrapper.OnInitHandler -= this.OnServerInitHandler;
+            // A failed connect comes with a null payload; ErrorMessageController shows its popup.
+            if (!success)
+                return;
             if (payload.status == Constants.ARENA_STATUS_NOT_ACTIVE)
             {
                 SceneManager.LoadSceneAsync("lobby");
