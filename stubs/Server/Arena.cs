@@ -38,7 +38,7 @@ namespace Server
             public readonly List<long> Queue = new List<long>();
             public readonly Dictionary<string, Dictionary<string, object>> Processes = new Dictionary<string, Dictionary<string, object>>();
 
-            public bool Built => Type == "BUILDING" && !Processes.ContainsKey("UNDER_CONSTRUCTION");
+            public bool Built => Type == "BUILDING" && Life > 0 && !Processes.ContainsKey("UNDER_CONSTRUCTION");
         }
 
         public readonly List<Player> Players;
@@ -246,6 +246,9 @@ namespace Server
         // One step of the rules; answers the tick payload, and the winner once the battle ends.
         public Dictionary<string, object> Step(long now, out bool ended, out long? winnerId)
         {
+            // An actor that died in the last step was sent once more with its life; it goes now.
+            var fallen = actors.Where(a => a.Life <= 0 && a.Type == "BUILDING" && catalog.BuildingType(a.TypeId) == "MAIN_BUILDING").Select(a => a.OwnerId).ToList();
+            actors.RemoveAll(a => a.Life <= 0);
             foreach (var a in actors.ToList())
             {
                 if (a.Processes.TryGetValue("UNDER_CONSTRUCTION", out var c) && now >= (long)c["finishedAt"])
@@ -266,8 +269,6 @@ namespace Server
             {
                 Fight(u, now);
             }
-            var fallen = actors.Where(a => a.Life <= 0 && a.Type == "BUILDING" && catalog.BuildingType(a.TypeId) == "MAIN_BUILDING").Select(a => a.OwnerId).ToList();
-            actors.RemoveAll(a => a.Life <= 0);
             if (botActive && now >= nextBotThink)
             {
                 nextBotThink = now + settings.BotThinkMs;

@@ -73,8 +73,9 @@ namespace Tests.Battle
             {
                 I = i, J = j, ReceiptId = Find<PlayerData>().FindReceiptInstance(receipt).id
             }, (s, t, p) => { });
-            Assert.True(RunUntil(() => View(typeId) != null && View(typeId).GetComponent<UnderConstructionProcess>() == null, 5));
-            return View(typeId);
+            Func<BaseEntityView> view = () => Object.FindObjectsOfType<BaseEntityView>().FirstOrDefault(v => v.My && v.TypeId == typeId && v.Entity.i == i && v.Entity.j == j);
+            Assert.True(RunUntil(() => view() != null && view().GetComponent<UnderConstructionProcess>() == null, 5));
+            return view();
         }
 
         // Barracks right below the enemy castle (rows 1-2, column 8) and a swordsman made there:
@@ -82,13 +83,17 @@ namespace Tests.Battle
         protected UnitView Swordsman()
         {
             Build(BUILD_MINE, MINE, 27, 4);
-            BaseEntityView barracks = Build(BUILD_BARRACKS, BARRACKS, 5, 8);
+            Train(Build(BUILD_BARRACKS, BARRACKS, 5, 8));
+            Assert.True(RunUntil(() => View(SWORDSMAN) != null, 6));
+            return (UnitView)View(SWORDSMAN);
+        }
+
+        protected static void Train(BaseEntityView barracks)
+        {
             Find<ArenaServer>().Send<MakeUnitRequestPayload, EmptyRequestPayload>(new MakeUnitRequest
             {
                 ReceiptId = Find<PlayerData>().FindReceiptInstance(TRAIN_SWORDSMAN).id, BuildingId = barracks.Id
             }, (s, t, p) => { });
-            Assert.True(RunUntil(() => View(SWORDSMAN) != null, 6));
-            return (UnitView)View(SWORDSMAN);
         }
 
         protected void QuickArena(int money = 1000)

@@ -5,6 +5,7 @@ using Core.Game.Network.Meta.Requests;
 using Scripts.Scenes.Battle;
 using Scripts.Scenes.Battle.Common;
 using Scripts.Scenes.Battle.States;
+using Scripts.Scenes.Battle.Views;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +53,30 @@ namespace Tests.Battle
             Assert.Null(Go("TitleDraw"));
             RunFor(1f);
             Assert.True(Camera.main.transform.position.y > 1f);
+        }
+
+        [Fact]
+        public void SwordsmenRazeTheCastleForTheWinPopupAndItsBurningRuin()
+        {
+            QuickArena();
+            EnterBattle();
+            BaseEntityView castle = View(40, false);
+            Build(BUILD_MINE, MINE, 27, 4);
+            foreach (int j in new[] { 4, 8, 12 })
+            {
+                BaseEntityView barracks = Build(BUILD_BARRACKS, BARRACKS, 5, j);
+                for (int n = 0; n < 3; n++)
+                    Train(barracks);
+            }
+            Assert.True(RunUntil(Results, 30));
+
+            Assert.NotNull(Go("TitleWin"));
+            Assert.True(castle == null);
+            GameObject fire = Go("ExplosionAndFire(Clone)");
+            Assert.True(fire.GetComponent<ParticleSystem>().isPlaying);
+            Assert.NotNull(fire.transform.Find("Blast"));
+            RunFor(2.5f);
+            Assert.Null(fire.transform.Find("Blast"));
         }
 
         // The arena connection, or the whole server, drops after the first tick; the watch counts game time.

@@ -59,6 +59,25 @@ namespace Tests.Battle
         }
 
         [Fact]
+        public void KilledUnitLeavesItsDeathEffectWhichShrinksAndGoes()
+        {
+            QuickArena();
+            Server.Settings.BotThinkMs = 300; // the bot builds its barracks beside ours and trains swordsmen
+            EnterBattle();
+            UnitView unit = Swordsman();
+            Transform plane = unit.transform.Find("FOWPlane(Clone)");
+            Assert.True(RunUntil(() => unit == null, 20));
+
+            GameObject effect = plane.parent.gameObject;
+            Assert.Equal("UnitDieEffect(Clone)", effect.name);
+            Assert.True(effect.activeInHierarchy);
+            float scale = plane.localScale.x;
+            RunFor(2f);
+            Assert.InRange(plane.localScale.x, 0.01f, scale * 0.8f);
+            Assert.True(RunUntil(() => effect == null, 4));
+        }
+
+        [Fact]
         public void ClownFliesOutOfTheCannonInAnArc()
         {
             PlayerPrefs.SetInt(Constants.BUY_FRACTION_CIRCUS_TOKEN, 1);

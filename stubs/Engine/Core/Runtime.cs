@@ -357,15 +357,13 @@ namespace UnityEngine
                 return;
             if (obj is GameObject g)
             {
-                List<GameObject> all = new List<GameObject>();
-                Subtree(g, all);
                 Deactivate(g);
-                foreach (GameObject o in all)
-                    foreach (MonoBehaviour mb in Behaviours(o))
-                        if (mb.awoken)
-                            Call(mb, "OnDestroy");
+                CallOnDestroy(g);
                 if (g.transform.parentPart != null)
                     g.transform.parentPart.children.Remove(g.transform);
+                // Only what is still under the object after its OnDestroy calls goes with it.
+                List<GameObject> all = new List<GameObject>();
+                Subtree(g, all);
                 foreach (GameObject o in all)
                 {
                     foreach (Component c in o.components)
@@ -388,6 +386,16 @@ namespace UnityEngine
             }
             else if (!(obj is Transform))
                 obj.destroyed = true;
+        }
+
+        // Parents first; a child that an OnDestroy moved out of the object gets no call.
+        static void CallOnDestroy(GameObject g)
+        {
+            foreach (MonoBehaviour mb in Behaviours(g))
+                if (mb.awoken)
+                    Call(mb, "OnDestroy");
+            foreach (Transform c in g.transform.children.ToArray())
+                CallOnDestroy(c.owner);
         }
 
         static void Forget(Component c)
