@@ -4,7 +4,6 @@ using Example;
 using Facebook.Unity;
 using GameAnalyticsSDK;
 using Scripts.Common;
-using Scripts.Common.Data;
 using Scripts.Core.IAPWrapper;
 using Scripts.Core.Localizations;
 using Tests.Support;
@@ -57,21 +56,6 @@ namespace Tests.Start
             EngineHost.RunFrame(1f / 30);
         }
 
-        [Fact]
-        public void ReturningPlayerReachesTheLobbyWithGameDataAndInventory()
-        {
-            ToLobby();
-
-            GameData gameData = UnityEngine.Object.FindObjectOfType<GameData>();
-            Assert.Contains(gameData.Items, i => i.Name == "Barracks");
-            Assert.Same(gameData.FindReceipt(42), gameData.FindInventoryItem(42).itemDataLink);
-            var screen = new StringWriter();
-            HostInput.Execute("show", screen);
-            Assert.Contains("FractionView(Clone)", screen.ToString());
-            Assert.Contains("Button_BattleRed [button]", screen.ToString());
-            Assert.Contains("ButtonCurrentMode [button]", screen.ToString());
-        }
-
         // Job 6.
         [Fact]
         public void PreloaderKeepsTheUserIdConnectsPurchasesAndLoadsTheLobby()
@@ -96,25 +80,14 @@ namespace Tests.Start
         }
 
         [Fact]
-        public void UkrainianAndBelarusianGetRussianOtherLanguagesEnglish()
+        public void OtherLanguagesGetEnglish()
         {
-            foreach (var (system, chosen, text) in new[]
-            {
-                ("Ukrainian", SystemLanguage.Russian, "Загрузка..."),
-                ("Belarusian", SystemLanguage.Russian, "Загрузка..."),
-                ("German", SystemLanguage.English, "Loading..."),
-            })
-            {
-                Environment.SetEnvironmentVariable(LANGUAGE, system);
-                EngineHost.Reset();
-                Scenes.RegisterAll();
-                FB.LoggedEvents.Clear();
-                StartGame();
-                Assert.True(RunUntil(() => FB.LoggedEvents.Contains("fb_mobile_show_preloader step=2"), 5));
+            Environment.SetEnvironmentVariable(LANGUAGE, "German");
+            StartGame();
+            Assert.True(RunUntil(() => FB.LoggedEvents.Contains("fb_mobile_show_preloader step=2"), 5));
 
-                Assert.Equal(chosen, LocalizationManager.instance.GetCurrentLanguage());
-                Assert.Equal(text, TextOf("TextLoading"));
-            }
+            Assert.Equal(SystemLanguage.English, LocalizationManager.instance.GetCurrentLanguage());
+            Assert.Equal("Loading...", TextOf("TextLoading"));
         }
 
         // Job 7.

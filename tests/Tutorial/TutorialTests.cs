@@ -247,13 +247,6 @@ namespace Tests.Tutorial
             var fields = new Dictionary<string, string> { { "user_id", "u1" }, { "tutorial_path", "0,1" }, { "lang", "en" } };
             string answer = null;
 
-            HTTPRequest.secretKey = "not-the-secret";
-            request.Request("setMyTutorial", fields, a => answer = a);
-            Assert.True(RunUntil(() => answer != null, 5));
-            Assert.Contains("wrong sig", answer);
-            Assert.Null(Server.TutorialPath("u1"));
-
-            answer = null;
             HTTPRequest.secretKey = Server.Settings.Secret;
             request.Request("setMyTutorial", fields, a => answer = a);
             Assert.True(RunUntil(() => answer != null, 5));

@@ -18,13 +18,13 @@ namespace Scripts.Common.TutorialSystem
         protected INetworkManager dv;
 
         [Inject]
-        protected IServerConnectionWrapper serverConnectionWrapper;
+        private IServerConnectionWrapper serverConnectionWrapper;
 
         [Inject]
-        protected IPlayerData playerData;
+        private IPlayerData playerData;
 
         [Inject]
-        protected IGameData gameData;
+        private IGameData gameData;
 
         /// <summary>
         /// Gets a ticket for the phase's battle, joins its arena, then moves to the next state
