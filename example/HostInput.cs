@@ -123,7 +123,7 @@ namespace Example
                 nth = n;
             }
             GameObject go = name.Length > 0 ? GameObject.Find(name) : null;
-            if (go != null && nth != 1)
+            if (go != null && (nth != 1 || go.transform.parent != null))
             {
                 Transform first = go.transform;
                 go = null;
