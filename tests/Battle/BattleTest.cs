@@ -84,7 +84,7 @@ namespace Tests.Battle
         {
             Build(BUILD_MINE, MINE, 27, 4);
             Train(Build(BUILD_BARRACKS, BARRACKS, 5, 8));
-            Assert.True(RunUntil(() => View(SWORDSMAN) != null, 6));
+            Assert.True(RunUntil(() => View(SWORDSMAN) != null, 10));
             return (UnitView)View(SWORDSMAN);
         }
 

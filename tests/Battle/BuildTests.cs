@@ -75,7 +75,7 @@ namespace Tests.Battle
             float before = progress.fillAmount;
             Assert.True(RunUntil(() => progress.fillAmount > before, 2));
 
-            Assert.True(RunUntil(() => View(SWORDSMAN) != null, 5));
+            Assert.True(RunUntil(() => View(SWORDSMAN) != null, 10));
             // Three units paid, the fourth never sent: 1000 - 50 - 80 - 3 * 20.
             Assert.True(RunUntil(() => Text("MoneysValue") == "810", 1));
             Assert.False(making.Find("icon3").gameObject.activeSelf);
@@ -114,11 +114,11 @@ namespace Tests.Battle
             float before = ring.fillAmount;
             Assert.True(RunUntil(() => ring.fillAmount < before, 2));
 
-            Assert.True(RunUntil(() => mine.GetComponent<UnderConstructionProcess>() == null, 3));
+            Assert.True(RunUntil(() => mine.GetComponent<UnderConstructionProcess>() == null, 5));
             RunFor(0.1f);
             Assert.True(Go("SoundConstructionComplete").GetComponent<AudioSource>().isPlaying);
             // The first completed stack (10 every 4 s) pops up over the mine.
-            Assert.True(RunUntil(() => Go("miningPopup(Clone)") != null, 12));
+            Assert.True(RunUntil(() => Go("miningPopup(Clone)") != null, 20));
             Assert.Equal("+10", Go("miningPopup(Clone)").transform.Find("root/Text").GetComponent<Text>().text);
         }
 

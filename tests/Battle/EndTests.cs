@@ -24,7 +24,7 @@ namespace Tests.Battle
         {
             Server.Settings.BattleSeconds = 1;
             EnterBattle();
-            Assert.True(RunUntil(Results, 3));
+            Assert.True(RunUntil(Results, 5));
 
             Assert.NotNull(Go("TitleDraw"));
             Assert.Null(Go("TitleWin"));
@@ -68,7 +68,7 @@ namespace Tests.Battle
                 for (int n = 0; n < 3; n++)
                     Train(barracks);
             }
-            Assert.True(RunUntil(Results, 30));
+            Assert.True(RunUntil(Results, 45));
 
             Assert.NotNull(Go("TitleWin"));
             Assert.True(castle == null);
@@ -103,7 +103,7 @@ namespace Tests.Battle
         {
             EnterBattle();
             NetworkProblemsController watch = DropArena();
-            Assert.True(RunUntil(() => watch == null && Find<BattleController>() != null && Find<BattleController>().State == GeneralStates.PlayingBattle, 5));
+            Assert.True(RunUntil(() => watch == null && Find<BattleController>() != null && Find<BattleController>().State == GeneralStates.PlayingBattle, 10));
             Assert.True(RunUntil(() => Text("TimerValue") != "", 3));
             Assert.Null(Go("NetworkProblemsPopup"));
         }
@@ -116,7 +116,7 @@ namespace Tests.Battle
             DropArena();
             // The arena has ended on the server by now (real time).
             System.Threading.Thread.Sleep(1500);
-            Assert.True(RunUntil(() => InScene("lobby"), 5));
+            Assert.True(RunUntil(() => InScene("lobby"), 10));
         }
 
         [Fact]

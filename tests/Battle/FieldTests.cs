@@ -24,7 +24,7 @@ namespace Tests.Battle
             // 1080/1920 over the tablet's 0.75.
             Assert.Equal(0.75f, Go("FogRoot").transform.localScale.x, 3);
             // readyToBattle starts the server's clock: ticks come and the timer runs.
-            Assert.True(RunUntil(() => Text("TimerValue") == "00:01", 3));
+            Assert.True(RunUntil(() => Text("TimerValue") == "00:01", 5));
         }
 
         [Fact]

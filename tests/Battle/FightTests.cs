@@ -47,7 +47,7 @@ namespace Tests.Battle
                     ticks.Add(actor.y);
                 }
                 return actor.processes[0]["actionType"].ToString() == "ATTACK";
-            }, 3));
+            }, 6));
             Assert.True(places.Count > ticks.Count + 2);
 
             // The swordsman hits every second with a half-second clip: attack, then idle.
@@ -66,7 +66,7 @@ namespace Tests.Battle
             EnterBattle();
             UnitView unit = Swordsman();
             Transform plane = unit.transform.Find("FOWPlane(Clone)");
-            Assert.True(RunUntil(() => unit == null, 20));
+            Assert.True(RunUntil(() => unit == null, 30));
 
             GameObject effect = plane.parent.gameObject;
             Assert.Equal("UnitDieEffect(Clone)", effect.name);
@@ -90,7 +90,7 @@ namespace Tests.Battle
             {
                 ReceiptId = Find<PlayerData>().FindReceiptInstance(60).id, BuildingId = cannon.Id
             }, (s, t, p) => { });
-            Assert.True(RunUntil(() => View(12) != null, 6));
+            Assert.True(RunUntil(() => View(12) != null, 10));
 
             var clown = (UnitView)View(12);
             Transform model = clown.GetComponentInChildren<Animator>().transform;

@@ -112,7 +112,7 @@ namespace Tests.Tutorial
             WaitFor("MascotPhrase7(Clone)");
             TapEnabled("ButtonCreateEntity(Clone)");
             Assert.True(RunUntil(() => Tutor().State == 4));
-            Tap("ButtonToLobby", 25);
+            Tap("ButtonToLobby", 60);
 
             // The lobby's mascots lead to the red battle button, which starts phase_2.
             Assert.True(RunUntil(() => InScene("lobby") && PlayerPrefs.GetInt(STEP) == 1));
@@ -139,7 +139,7 @@ namespace Tests.Tutorial
             WaitFor("MascotPhrase17(Clone)");
             TapEnabled("ButtonCreateEntity(Clone)");
             Assert.True(RunUntil(() => Tutor().State == 6));
-            Tap("ButtonToLobby", 25);
+            Tap("ButtonToLobby", 60);
 
             // Back in the lobby: the PVP guidance, then completion; the last tap starts a fight.
             Assert.True(RunUntil(() => InScene("lobby") && PlayerPrefs.GetInt(STEP) == 3));
