@@ -50,11 +50,12 @@ namespace Tests.Network
             return condition();
         }
 
+        // The length header itself split too.
         [Fact]
         public void PacketSplitOverReadsArrivesWhole()
         {
             byte[] frame = Frame(1, 2, 3, 4, 5, 6, 7, 8);
-            SendInParts(frame.Take(6).ToArray(), frame.Skip(6).Take(3).ToArray(), frame.Skip(9).ToArray());
+            SendInParts(frame.Take(2).ToArray(), frame.Skip(2).Take(7).ToArray(), frame.Skip(9).ToArray());
 
             Assert.True(WaitFor(() => received.Count == 1));
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, received[0]);
@@ -77,6 +78,34 @@ namespace Tests.Network
 
             Assert.True(WaitFor(() => closed));
             Assert.Empty(received);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PeerClosingOrResettingClosesTheClient(bool reset)
+        {
+            if (reset)
+                peer.LingerState = new LingerOption(true, 0);
+            peer.Close();
+
+            Assert.True(WaitFor(() => closed));
+        }
+
+        // The connection drops in the middle of a frame and the client connects again.
+        [Fact]
+        public void FrameCutOffByAClosedConnectionDoesNotRunIntoTheNext()
+        {
+            peer.Send(Frame(1, 2, 3, 4).Take(6).ToArray());
+            Thread.Sleep(100);
+            peer.Close();
+            Assert.True(WaitFor(() => closed));
+
+            client.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            peer = listener.AcceptSocket();
+            peer.Send(Frame(9, 8));
+            Assert.True(WaitFor(() => received.Count == 1));
+            Assert.Equal(new byte[] { 9, 8 }, received[0]);
         }
 
         public override void Dispose()

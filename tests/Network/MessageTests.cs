@@ -103,6 +103,7 @@ namespace Tests.Network
             SetField(server, "port", ((IPEndPoint)listener.LocalEndpoint).Port);
             SetField(server, "responseHandler", go.GetComponent<ResponseHandler>());
             server.OnConnectHandler += (ok, message) => { };
+            Assert.False(go.GetComponent<ResponseHandler>().ResponseHandlersTryGetValue("getCurrentArenaResponse", out _));
             server.Connect();
             using (Socket peer = listener.AcceptSocket())
             {

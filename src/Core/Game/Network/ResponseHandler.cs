@@ -11,12 +11,11 @@ using Core.Game.Network.Common;
 namespace Core.Game.Network
 {
 	/// <summary>
-	/// Maps response names to handler lists. Adding the first handler creates the map, so Clear and
-	/// lookups before any handler is added would throw.
+	/// Maps response names to handler lists.
 	/// </summary>
 	public class ResponseHandler : MonoBehaviour, IResponseHandler
 	{
-		private Dictionary<string, List<IHandler>> _responseHandlers;
+		private Dictionary<string, List<IHandler>> _responseHandlers = new Dictionary<string, List<IHandler>>();
 		
 		public void Clear()
 		{

@@ -69,7 +69,10 @@ namespace Core.Game.Network.Arena
             OnConnectHandler = (a, b) => { };
             OnErrorHandler = (a) => { }; 
             responseHandler.Clear();
-            _messageQueue.Clear();
+            lock (_lock)
+            {
+                _messageQueue.Clear();
+            }
             Session = null;
 
             _gameAppClient.Close();

@@ -23,6 +23,7 @@ namespace Core.Game.Network.Clients
         private int _currentPacketLength = 0;
         private int _currentWriteIdx = 0;
         private byte[] _currentBuffer = null;
+        private byte[] _partialHeader = null;
 
         protected BaseNetClient(System.Net.Sockets.SocketType socketType, ProtocolType protocolType)
         {
@@ -37,6 +38,11 @@ namespace Core.Game.Network.Clients
             Debug.Log("Connect to " + address);
             _clientSocket = new Socket(endPoint.AddressFamily, _socketType, _protocolType);
             _recieveBuffer = new byte[1024 * 64];
+            // A frame cut off by the last connection does not continue on this one.
+            _currentPacketLength = 0;
+            _currentWriteIdx = 0;
+            _currentBuffer = null;
+            _partialHeader = null;
             _clientSocket.BeginConnect(endPoint, OnOpen, _clientSocket);
         }
 
@@ -54,12 +60,14 @@ namespace Core.Game.Network.Clients
                 return;
             }
             var e = new SocketAsyncEventArgs();
+            e.Completed += (sender, args) => args.Dispose();
             var newData = new byte[data.Length + 4];
             var header = BitConverter.GetBytes(data.Length).Reverse().ToArray();
             Buffer.BlockCopy(header, 0, newData, 0, 4);
             Buffer.BlockCopy(data, 0, newData, 4, data.Length);
             e.SetBuffer(newData, 0, newData.Length);
-            _clientSocket.SendAsync(e);
+            if (!_clientSocket.SendAsync(e))
+                e.Dispose();
         }
 
         private EventHandler<BytesEventArgs> _received;
@@ -110,13 +118,19 @@ namespace Core.Game.Network.Clients
                 {
                     bytesReceived = _clientSocket.EndReceive(result);
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
-                    // Closed while the read was pending: the socket is gone, nothing more comes.
-                    return;
+                    // Closed here while the read was pending: Close has already reported it.
+                    if (e is ObjectDisposedException || (e as SocketException)?.SocketErrorCode == SocketError.OperationAborted)
+                        return;
+                    // Reset by the peer: closed below, as when the peer closes.
+                    bytesReceived = 0;
                 }
                 if (bytesReceived <= 0)
+                {
+                    Close();
                     return;
+                }
                 var bytes = new byte[bytesReceived];
                 Buffer.BlockCopy(_recieveBuffer, 0, bytes, 0, bytesReceived);
                 ProcessRecv(bytes);
@@ -132,6 +146,17 @@ namespace Core.Game.Network.Clients
             int copySize;
             if (_currentPacketLength == 0)
             {
+                // A length header split across reads waits for its remaining bytes.
+                if (_partialHeader != null)
+                {
+                    packet = _partialHeader.Concat(packet).ToArray();
+                    _partialHeader = null;
+                }
+                if (packet.Length < 4)
+                {
+                    _partialHeader = packet;
+                    return;
+                }
                 int bigEndianInt = BitConverter.ToInt32(packet, 0);
                 _currentPacketLength =
                     BitConverter.ToInt32(BitConverter.GetBytes(bigEndianInt).Reverse().ToArray(), 0);

@@ -38,6 +38,7 @@ namespace Core.Game.Network.Meta
 		private long _lastPingTimeMs; 
 		private Dictionary<int, Action<string, long, object>> _callbackHandlers;
 		private Queue<byte[]> _messageQueue = new Queue<byte[]>();
+		private readonly object _lock = new object();
 		private INetworkClient _gameAppClient = new TcpNetClient();
 		private readonly SerializationContext _serialContext = new SerializationContext();
 		
@@ -72,7 +73,12 @@ namespace Core.Game.Network.Meta
 			// HandleMessage runs to completion synchronously since it only yields at its end.
 			while (_messageQueue.Count > 0)
 			{
-				StartCoroutine(HandleMessage(_messageQueue.Dequeue()));
+				byte[] message;
+				lock (_lock)
+				{
+					message = _messageQueue.Dequeue();
+				}
+				StartCoroutine(HandleMessage(message));
 			}
 		}
 		
@@ -107,7 +113,10 @@ namespace Core.Game.Network.Meta
 			_connectionOpened = false;
 			_callbackHandlers.Clear();
 			OnConnectHandler = (a, b) => { };
-			_messageQueue.Clear();
+			lock (_lock)
+			{
+				_messageQueue.Clear();
+			}
 			Session = null;
 			
 			
@@ -184,6 +193,7 @@ namespace Core.Game.Network.Meta
 			
 			responseHandler.AddResponseHandler("pongResponse", new PongHandler());
 			
+			_gameAppClient.OnError -= _gameAppClient_OnError;
 			_gameAppClient.OnError += _gameAppClient_OnError;
 		}
 
@@ -238,15 +248,18 @@ namespace Core.Game.Network.Meta
 		}
         
 		/// <summary>
-		/// Can be called off the main thread, so the bytes are only queued here and handled in
-		/// Update.
+		/// Can be called off the main thread, so the bytes are only queued here, under the lock, and
+		/// handled in Update.
 		/// </summary>
 		private void OnReceived(object sender, BytesEventArgs message)
 		{
 			if (ShowLogs)
 				Debug.Log($"MetaServer << Packet received with {message.Message.Length} bytes");
 
-			_messageQueue.Enqueue(message.Message);
+			lock (_lock)
+			{
+				_messageQueue.Enqueue(message.Message);
+			}
 		}
 
 		/// <summary>
