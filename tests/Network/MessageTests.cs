@@ -57,6 +57,7 @@ namespace Tests.Network
             var payload = Map("version", 3L, "items", List(
                 Item(14, "RESOURCE", Map("resourceType", "MONEY")),
                 Item(12, "UNIT", Map("props", props)),
+                Item(50, "BUILDING", Map()),
                 Item(41, "BUILDING", Map("buildingType", "BARRACKS_BUILDING", "produceReceipts", List(60L), "props", Map("vars", List(), "mods", List()))),
                 Item(60, "RECEIPT", Map("produceTypeId", 12L, "input", List(
                     Map("expressionType", "COUNT", "typeId", 14L, "operand", "GTE", "value", 30L),
@@ -77,6 +78,9 @@ namespace Tests.Network
             var building = (BuildingCondition)gameData.FindItem(41).Condition;
             Assert.Equal("BARRACKS_BUILDING", building.buildingType);
             Assert.Equal(new long[] { 60 }, building.produceReceipts);
+            Assert.Same(building, gameData.FindItem("BUILDING", "BARRACKS_BUILDING").Condition);
+            Assert.Null(building.GetModifier("DAMAGE_HIT_INTERVAL"));
+            Assert.Equal("0", building.GetVarValue("hitPoints"));
             var receipt = (ReceiptCondition)gameData.FindReceipt(60).Condition;
             Assert.Equal(12, receipt.produceTypeId);
             Assert.Equal(2, receipt.Inputs.Length);

@@ -25,17 +25,24 @@ namespace Tests.Start
             return cells + ",,,,,,,,,,";
         }
 
+        // Blank lines, a line without a comma and rows without trailing commas; a system language with no column gets English.
         [Fact]
         public void CsvRowsKeepQuotedCommasEscapedQuotesAndTheLastLine()
         {
             string csv = "Comment,ID,English,Russian,German,Italiano,French,Spanish,Brazilian_Portuguese,Korean,Japanese,Vietnamese,Chinese,ChineseTr\r\n"
-                + Row("note,greeting,\"Hi, there\",Привет") + "\r\n"
-                + Row(",quote,\"Say \"\"yes\"\" now\",Скажи") + "\r\n"
+                + Row("note,greeting,\"Hi, there\",Привет") + "\r\n\r\nno comma\r\n"
+                + ",short,Short\r\n"
+                + Row("\"see, here\",quote,\"Say \"\"yes\"\" now\",Скажи") + "\r\n"
                 + Row(",last,Last,Последний");
             Set(new GameObject("LocalizationManager").AddComponent<LocalizationManager>(), "languagesData", new TextAsset(csv));
+            System.Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", "Dutch");
             LocalizationManager texts = LocalizationManager.instance;
+            System.Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", null);
 
+            Assert.Equal(SystemLanguage.English, texts.GetCurrentLanguage());
             Assert.Equal("Hi, there", texts.GetText("greeting"));
+            Assert.Equal("Short", texts.GetText("short"));
+            Assert.Equal("see, here", texts.GetComment("quote"));
             Assert.Equal("Say \"yes\" now", texts.GetText("quote"));
             Assert.Equal("Last", texts.GetText("last"));
             Assert.Equal(LocalizationManager.TEXT_NOT_DEFINED, texts.GetText("unknown"));
@@ -61,6 +68,27 @@ namespace Tests.Start
             Assert.Equal(new[] { "fb_mobile_lobby_open", "fb_mobile_battle win=3", "fb_mobile_shop:open" }, FB.LoggedEvents);
             Assert.Equal(new[] { "lobby_open", "battle win=3", "shop" }, Analytics.LoggedEvents);
             Assert.Equal(new[] { "progression:Start:lobby_open_", "progression:Start:battle_win003", "design:shop:open" }, GameAnalytics.LoggedEvents);
+
+            // A completion before any step in the session, as after a restart at the last step.
+            typeof(AnalyticsWrapper).GetField("meTutorialAnalytics", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            new GameObject("MeTutorialAnalytics", typeof(Scripts.Common.TutorialSystem.MeTutorialAnalytics));
+            AnalyticsWrapper.SendEvent("fb_mobile_tutorial_completion");
+            Assert.Equal(1, PlayerPrefs.GetInt("MeTutorialAnalytics_Stopped"));
+        }
+
+        // The scene's music wrapper may start before the sound system does.
+        [Fact]
+        public void MusicSavedOffStaysOffForAWrapperStartedFirst()
+        {
+            PlayerPrefs.SetInt("MusicOn", 0);
+            GameObject music = new GameObject("Music", typeof(AudioSource), typeof(MusicWrapper));
+            GameObject system = new GameObject("SoundSystem");
+            system.SetActive(false);
+            Set(Set(system.AddComponent<SoundSystem>(), "musicToken", "MusicOn"), "soundToken", "SoundOn");
+            system.SetActive(true);
+            EngineHost.RunFrame(1f / 30);
+
+            Assert.False(music.GetComponent<AudioSource>().isPlaying);
         }
 
         [Fact]

@@ -129,6 +129,9 @@ namespace Tests.Tutorial
             Tap("MascotPhrase11(Clone)");
             WaitFor("MascotPhrase12(Clone)");
             Assert.Equal(2, PlayerPrefs.GetInt(STEP));
+            // A drop on the fogged enemy side fails: the prompt stays for another try.
+            DragTo("ButtonCreateEntity(Clone)", 4, 2);
+            WaitFor("MascotPhrase12(Clone)");
             DragTo("ButtonCreateEntity(Clone)", 4, 27);
             Tap("MascotPhrase13(Clone)");
             WaitFor("MascotPhrase14(Clone)");

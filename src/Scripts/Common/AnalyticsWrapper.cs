@@ -13,7 +13,8 @@ namespace Scripts.Common
 	public class AnalyticsWrapper : MonoBehaviour
 	{
 		/// <summary>
-		/// Looked up lazily on the first "tutorial" event and cached for every later call.
+		/// Looked up lazily on the first "tutorial" or completion event and cached for every later
+		/// call.
 		/// </summary>
 		static IMeTutorialAnalytics meTutorialAnalytics;
 		static string fbPrefix = string.Empty;
@@ -70,8 +71,10 @@ namespace Scripts.Common
 				GameAnalytics.NewProgressionEvent(GAProgressionStatus.Start, evName + "_" + prm);
 			}
 			else if (evName == "fb_mobile_tutorial_completion") {
-				// Uses the cached tracker, which is only set by an earlier "tutorial" event; a
-				// completion sent first finds it null.
+				if (meTutorialAnalytics == null) {
+					meTutorialAnalytics = FindObjectOfType<MeTutorialAnalytics>();
+				}
+
 				meTutorialAnalytics.TutorialComplete();
 				AnalyticsEvent.TutorialComplete();
 				GameAnalytics.NewProgressionEvent(GAProgressionStatus.Complete, "tutorial");

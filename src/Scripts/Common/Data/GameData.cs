@@ -79,8 +79,8 @@ namespace Scripts.Common.Data
 				}
 
 				// Returns the first item of the type whose condition matches; an item without a
-				// condition throws here.
-				if (i.Condition.FindByType(dtoType)) {
+				// condition is skipped.
+				if (i.Condition != null && i.Condition.FindByType(dtoType)) {
 					it = i;
 					break;
 				}

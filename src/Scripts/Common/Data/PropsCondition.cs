@@ -18,12 +18,12 @@ namespace Scripts.Common.Data
 		public MOD GetModifier(string type)
 		{
 			// Returns null when Mods was never filled or no type matches.
-			return System.Array.Find<MOD>(this.Mods, (m) => m.Type == type);
+			return this.Mods == null ? null : System.Array.Find<MOD>(this.Mods, (m) => m.Type == type);
 		}
 
 		public string GetVarValue(string name)
 		{
-			var res = System.Array.Find<VAR>(this.Vars, (v) => v.Name == name);
+			var res = this.Vars == null ? null : System.Array.Find<VAR>(this.Vars, (v) => v.Name == name);
 			if (res == null) {
 				// A missing var reads as "0", so numeric parsing of the result keeps working.
 				return "0";

@@ -138,19 +138,25 @@ namespace Scripts.Common.Helpers
 
         /// <summary>
         /// Tries a standalone texture at the Resources path first, then a sprite of that name
-        /// inside the folder's atlas. If neither is found, it logs an error and returns null.
+        /// inside the folder's atlas, which keeps only its own region of the atlas. If neither is
+        /// found, it logs an error and returns null.
         /// </summary>
         public static Sprite CreateSprite(string spr)
         {
             Texture2D tex = UnityEngine.Resources.Load<Texture2D>(spr);
+            Rect atlasRect = new Rect();
             if (tex == null)
             {
-                tex = LoadTextureFromAtlas(spr);
+                tex = LoadTextureFromAtlas(spr, out atlasRect);
             }
             if (tex == null)
             {
                 Debug.LogError("Cannot load texture: " + spr);
                 return null;
+            }
+            if (atlasRect.width > 0)
+            {
+                return Sprite.Create(tex, atlasRect, new Vector2(0.5f, 0.5f));
             }
             Sprite newSpr = CreateSprite(tex);
             return newSpr;
@@ -158,12 +164,13 @@ namespace Scripts.Common.Helpers
 
         /// <summary>
         /// For "UI/Icons/sword", it loads every sprite under "UI/Icons" and returns the texture of
-        /// the first one named "sword". That is the whole texture the sprite sits on. A path
-        /// without '/' or with no match returns null.
+        /// the first one named "sword". That is the whole texture the sprite sits on; rect is the
+        /// sprite's region of it. A path without '/' or with no match returns null.
         /// </summary>
-        public static Texture2D LoadTextureFromAtlas(string spr)
+        public static Texture2D LoadTextureFromAtlas(string spr, out Rect rect)
         {
             Texture2D retTex = null;
+            rect = new Rect();
             string[] ss = spr.Split('/');
             if (ss.Length > 1)
             {
@@ -183,6 +190,7 @@ namespace Scripts.Common.Helpers
                         if (arr[i].name == ss[ss.Length - 1])
                         {
                             retTex = arr[i].texture;
+                            rect = arr[i].rect;
                             break;
                         }
                     }

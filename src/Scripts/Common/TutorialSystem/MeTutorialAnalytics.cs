@@ -45,6 +45,11 @@ namespace Scripts.Common.TutorialSystem
         /// </summary>
         private string prevSendedTutorialPath = "XXX";
 
+        /// <summary>
+        /// The path of the request in flight, which its response marks as sent.
+        /// </summary>
+        private string sendingTutorialPath;
+
         public void InitAndStart(string _platform, string _buildVersion, string _lang)
         {
             this.tutorialPath = PlayerPrefs.GetString("MeTutorialAnalytics_CurrentPath");
@@ -115,6 +120,11 @@ namespace Scripts.Common.TutorialSystem
             // sent after OnResponse runs.
             if (this.prevSendedTutorialPath == this.tutorialPath)
             {
+                // After completion, an acknowledged path needs no further send.
+                if (this.lastSendAfterFinish)
+                {
+                    this.CancelInvoke("SendData");
+                }
                 return;
             }
             // The path is saved before sending so it survives a restart even if the request fails.
@@ -128,6 +138,7 @@ namespace Scripts.Common.TutorialSystem
             {
                 arrayList.Add("tutorial_path", this.tutorialPath);
             }
+            this.sendingTutorialPath = this.tutorialPath;
             this.req.Request("setMyTutorial", arrayList, new Action<string>(this.OnResponse));
 
             // After completion, one more send goes out and then the repeating timer stops.
@@ -139,7 +150,7 @@ namespace Scripts.Common.TutorialSystem
 
         private void OnResponse(string resp)
         {
-            this.prevSendedTutorialPath = this.tutorialPath;
+            this.prevSendedTutorialPath = this.sendingTutorialPath;
         }
     }
 }

@@ -153,9 +153,9 @@ namespace Scripts.Common.TutorialSystem
                 }
             }
 
-            // Ends on a drag start or a successful build. A drag that later fails does not reopen
-            // this wait.
-            while (!moveNext && !buildGood)
+            // Ends only on a successful build, so a drag that fails shows the prompt again and the
+            // button is disabled before this prompt goes.
+            while (!buildGood)
             {
                 yield return null;
             }

@@ -86,6 +86,10 @@ namespace Scripts.Core.GUI
                     convertedXY.x = (int)posHit.x;
                     convertedXY.y = (int)posHit.y;
                 }
+                else
+                {
+                    convertedXY = cell.Pos;
+                }
 
                 preBContr.SetCurPos(convertedXY);
                 // Buildings take a 2x2 block whose origin is the converted cell.

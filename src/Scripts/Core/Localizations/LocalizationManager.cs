@@ -98,7 +98,7 @@ namespace Scripts.Core.Localizations
 
     /// <summary>
     /// Returns TEXT_NOT_DEFINED when the current language has no table, for example after
-    /// DetectLanguage picked a system language that has no column.
+    /// SetCurrentLanguage with a language that has no column.
     /// </summary>
     public string GetText(string id)
     {
@@ -171,13 +171,13 @@ namespace Scripts.Core.Localizations
     /// <summary>
     /// Picks the system language if it appears in langs, otherwise defaultLang. For example, langs
     /// {English, Russian} on a German device gives defaultLang. With _debugLanguage set, both
-    /// arguments are ignored and DetectLanguage runs instead.
+    /// arguments are ignored and debugLanguage is taken instead.
     /// </summary>
     public void AutoDetectLanguage(SystemLanguage[] langs, SystemLanguage defaultLang)
     {
       if ( _debugLanguage )
       {
-        DetectLanguage();
+        SetCurrentLanguage(debugLanguage);
         return;
       }
 
@@ -193,12 +193,13 @@ namespace Scripts.Core.Localizations
     }
 
     /// <summary>
-    /// Unknown falls back to English, and any other system language is taken as it is.
+    /// Unknown, or a language with no column of texts, falls back to English; any other system
+    /// language is taken as it is.
     /// </summary>
     private void DetectLanguage()
     {
       SystemLanguage lang = SystemLanguage.English;
-      if (this.GetSystemLanguage() != SystemLanguage.Unknown)
+      if (this.GetSystemLanguage() != SystemLanguage.Unknown && languages.ContainsKey((int)this.GetSystemLanguage()))
       {
         lang = this.GetSystemLanguage();
       }
@@ -212,8 +213,8 @@ namespace Scripts.Core.Localizations
         return;
       }
 
-      // Every row is read twice: ParseComments splits on plain commas, while SplitByCells also
-      // honours quotes. Row 0 is the header and is skipped.
+      // Every row is split twice, by ParseComments and for AddText, both honouring quotes. Row 0
+      // is the header and is skipped.
       string text = languagesData.text;
       string[] lines = SplitByLines(text);
       for (int i = 0; i < lines.Length; ++i)
@@ -234,7 +235,7 @@ namespace Scripts.Core.Localizations
 
     private void ParseComments(string line)
     {
-      string[] cellsInLine = line.Split(',');
+      string[] cellsInLine = SplitByCells(line);
       // Comment + 2 is 2, the minimum cell count for index ID to exist.
       if (cellsInLine.Length >= (int)Fields.Comment + 2)
       {
@@ -275,8 +276,8 @@ namespace Scripts.Core.Localizations
 
     /// <summary>
     /// quotationIndex1 is the start of a quoted cell's content, or -1 outside quotes;
-    /// cellSplitIndex0 is the start of the current unquoted cell. An unquoted cell 0 is always
-    /// returned empty, because the first comma sets the start to its own index. Example: for
+    /// cellSplitIndex0 is the start of the current unquoted cell. A blank line gives one empty
+    /// cell, and a line without a comma one cell. Example: for
     /// ,hello,"Hi, there",Hallo the comma at 0 adds an empty cell and the comma at 6 adds hello.
     /// The quote at 7 opens a cell at 8, the comma at 10 is passed over inside the quotes, the
     /// quote-comma pair ending at 18 adds Hi, there, and the end of the line adds Hallo.
@@ -286,7 +287,7 @@ namespace Scripts.Core.Localizations
       List<string> cellsInLine = new List<string>();
 
       int quotationIndex1 = -1;
-      int cellSplitIndex0 = -1;
+      int cellSplitIndex0 = 0;
 
       // Runs one step past the end to flush the last cell. Inside quotes the last character, the
       // closing quote, is dropped, and a trailing comma adds an empty last cell.
@@ -299,7 +300,7 @@ namespace Scripts.Core.Localizations
             string word = sLine.Substring(quotationIndex1, i - 1 - quotationIndex1);
             AddWord(word, cellsInLine);
           }
-          else if ((quotationIndex1 == -1) && (sLine[i - 1] != ','))
+          else if ((quotationIndex1 == -1) && (i == 0 || sLine[i - 1] != ','))
           {
             string ceil = sLine.Substring(cellSplitIndex0, i - cellSplitIndex0);
             AddWord(ceil, cellsInLine);
@@ -375,7 +376,8 @@ namespace Scripts.Core.Localizations
       for (int i = (int)Fields.English; i < (int)Fields.Count; i++)
       {
         int sysLang = (int)GetSystemLanguage((Fields)i);
-        string text = texts[i];
+        // A row may end before the last languages, as a row without trailing commas does.
+        string text = i < texts.Length ? texts[i] : string.Empty;
         if (!languages.ContainsKey(sysLang))
         {
           languages[sysLang] = new LanguageTexts();

@@ -4,17 +4,13 @@ namespace Scripts.Core.SfxHelper
 {
   /// <summary>
   /// Holds the global music and sound switches and the volumes, and exposes itself through the
-  /// static instance, which Awake sets before other components' Start.
+  /// static instance and the saved switches, which Awake sets before other components' Start.
   /// </summary>
   public class SoundSystem : MonoBehaviour
   {
     void Awake()
     {
       instance = this;
-    }
-    // Use this for initialization
-    void Start()
-    {
       // A missing key keeps the default of true. Stored values are 0 for off and anything else for
       // on.
       if ( PlayerPrefs.HasKey( musicToken ) )
@@ -25,6 +21,10 @@ namespace Scripts.Core.SfxHelper
       {
         this.SoundOn = ( PlayerPrefs.GetInt( soundToken ) == 0 ) ? false : true;
       }
+    }
+    // Use this for initialization
+    void Start()
+    {
       // Button 0 shows when the setting is off and button 1 when it is on. Arrays shorter than two
       // are ignored.
       if (settingsMusicButtons != null && settingsMusicButtons.Length >= 2)
