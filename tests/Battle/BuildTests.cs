@@ -76,9 +76,30 @@ namespace Tests.Battle
             Assert.True(RunUntil(() => progress.fillAmount > before, 2));
 
             Assert.True(RunUntil(() => View(SWORDSMAN) != null, 10));
+            // The next unit's bar starts over.
+            Assert.True(RunUntil(() => progress.fillAmount < 0.5f, 1));
             // Three units paid, the fourth never sent: 1000 - 50 - 80 - 3 * 20.
             Assert.True(RunUntil(() => Text("MoneysValue") == "810", 1));
             Assert.False(making.Find("icon3").gameObject.activeSelf);
+        }
+
+        // All the money spent on the barracks: a greyed unit button queues nothing, however often pressed.
+        [Fact]
+        public void GreyedUnitButtonQueuesNothing()
+        {
+            QuickArena(130);
+            EnterBattle();
+            Build(BUILD_MINE, MINE, 27, 4);
+            Build(BUILD_BARRACKS, BARRACKS, 27, 12);
+            Type("click barracks(Clone)");
+            Assert.True(RunUntil(() => Buttons().Length == 2, 2));
+            RunFor(0.1f);
+            Assert.True(Buttons()[0].NotEnoughMoney);
+
+            for (int i = 0; i < 4; i++)
+                Type("click ButtonCreateEntity(Clone)");
+            Assert.NotNull(Go("NotEnoughMoney"));
+            Assert.Null(Go("QueueMaxLimit"));
         }
 
         [Fact]

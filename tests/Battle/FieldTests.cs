@@ -46,10 +46,11 @@ namespace Tests.Battle
             Assert.Equal("100", Text("MoneysValue"));
             Assert.Equal(1, Find<PlayerData>().GetEntityCount(40));
 
-            // A tick without the enemy castle removes its view.
+            // A tick without the enemy castle removes its view; an actor of a type with no entity data gets none.
             Find<ArenaTicksScanner>().Handle(null, last.CurrentTickMillis + 1, new TickResponsePayload
             {
-                actors = last.Actors.Where(a => a.id != foe.Id).ToList(),
+                actors = last.Actors.Where(a => a.id != foe.Id)
+                    .Append(new ActorDto { id = 9999, type = "BUILDING", typeId = 999999, processes = new List<Dictionary<string, object>>() }).ToList(),
                 playerTickInfos = new List<PlayerTickInfo>(),
                 currentTickMillis = last.CurrentTickMillis, startedAtMillis = last.StartedAtMillis,
             });

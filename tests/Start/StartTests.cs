@@ -69,6 +69,7 @@ namespace Tests.Start
             Assert.Contains(purchases.Products, p => p.definition.id == Constants.PURCHASE_ITEM_UNLOCK_FRACTION_CIRCUS_ID);
         }
 
+        // The new id is the one the server is asked with, and it is kept.
         [Fact]
         public void TutorialInProgressDropsTheStoredUserId()
         {
@@ -76,7 +77,11 @@ namespace Tests.Start
             StartGame();
             Assert.True(RunUntil(() => FB.LoggedEvents.Contains("fb_mobile_show_preloader step=3"), 5));
 
-            Assert.False(PlayerPrefs.HasKey("USER_ID"));
+            string sent = (string)typeof(ServerConnectionWrapper).GetField("userId", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .GetValue(UnityEngine.Object.FindObjectOfType<ServerConnectionWrapper>());
+            Assert.NotEqual("tutorial-player", sent);
+            Assert.Equal(PlayerPrefs.GetString("USER_ID"), sent);
+            Assert.NotEmpty(sent);
         }
 
         [Fact]

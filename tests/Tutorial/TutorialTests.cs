@@ -185,19 +185,14 @@ namespace Tests.Tutorial
             StartGame();
             Assert.True(RunUntil(() => InScene("battle"), 15));
             string left = Object.FindObjectOfType<ServerConnectionWrapper>().ArenaToken;
+            string user = PlayerPrefs.GetString(USER);
 
-            // A tutorial in progress drops the user id at start; the same player opens the app again.
-            PlayerPrefs.SetString(USER, "tutorial-player");
+            // A tutorial in progress goes on with a new user id at start; the app is opened again.
             Restart();
-            bool removing = false;
-            Assert.True(RunUntil(() =>
-            {
-                removing |= Tutor() != null && Tutor().State == 7;
-                return InScene("battle") && Tutor().State == 2;
-            }, 15));
-            Assert.True(removing);
+            Assert.True(RunUntil(() => InScene("battle") && Tutor().State == 2, 15));
+            Assert.NotEqual(user, PlayerPrefs.GetString(USER));
 
-            // The server now answers with the new tutorial battle: the left one has ended.
+            // The server now answers with the new user's tutorial battle, not the left one.
             string current = null;
             Object.FindObjectOfType<MetaServer>().Send<EmptyRequestPayload, GetCurrentArenaResponsePayload>(new GetCurrentArenaRequest(),
                 (s, t, p) => current = p.token);

@@ -299,6 +299,11 @@ namespace Scripts.Scenes.Battle
 
             /* Calc world position of a building (based on Matrix Position)*/
             GameObject object3D = CreateEntityObject(ent.typeId.GetValueOrDefault(), this.rootForBuilding);
+            // A type with no entity data has no model, and so no view.
+            if (object3D == null)
+            {
+                return null;
+            }
 
             // Grid column j becomes x and row i becomes y; missing values default to 0.
             Vector2Int pos = new Vector2Int(ent.j.GetValueOrDefault(), ent.i.GetValueOrDefault());

@@ -144,6 +144,7 @@ namespace Scripts.Scenes.Lobby
                 float desiredTime = .5f;
                 iTween.MoveTo(Camera.main.gameObject, iTween.Hash("position", tempPoint, "time", desiredTime, "easeType", "linear"));
                 
+                this.CancelInvoke("ShowBlurMask");
                 this.Invoke("ShowBlurMask", desiredTime);
 
                 this.selectedLookPoint = index;
@@ -290,6 +291,12 @@ namespace Scripts.Scenes.Lobby
         private void ArenaServerOnOnConnectHandler(bool status, string message)
         {
             this.arenaServer.OnConnectHandler -= this.ArenaServerOnOnConnectHandler;
+            // A failed connect signs in nowhere: the fight buttons come back.
+            if (!status)
+            {
+                this.ShowWaitFightButtonsState(false);
+                return;
+            }
             this.arenaServer.Send<ArenaSignInRequestPayload, SignInResponsePayload>(new ArenaSignInRequest
                 {
                     Token = this.serverConnectionWrapper.ArenaToken

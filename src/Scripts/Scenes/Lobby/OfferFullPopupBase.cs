@@ -85,6 +85,10 @@ namespace Scripts.Scenes.Lobby
 
         protected virtual void OnDestroy()
         {
+            if (this.purchaseSystem != null)
+            {
+                this.purchaseSystem.OnBuyProductHandler -= this.OnBuyProductHandler;
+            }
             this.blurMask.SetActive(false);
         }
     }

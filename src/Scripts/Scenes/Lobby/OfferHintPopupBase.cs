@@ -51,7 +51,7 @@ namespace Scripts.Scenes.Lobby
 
             timerCounter = diffTimer;
             this.OnTimer();
-            this.InvokeRepeating("OnTimer", 0f, 1f);
+            this.InvokeRepeating("OnTimer", 1f, 1f);
         }
 
         private void OnTimer()

@@ -224,6 +224,8 @@ namespace Scripts.Scenes.Lobby
 			bagRoot.gameObject.SetActive (true);
 			yield return new WaitForSeconds (1f);
 			iTween.Stop (bagImageFront.gameObject);
+			GameObject.DestroyObject (bagClone);
+			bagClone = null;
 			bagImageFront.gameObject.SetActive (false);
 			// Stops the sink tween and restores the start position captured in OnEnable, so the
 			// next bag's front image appears in the same place.

@@ -76,9 +76,13 @@ namespace Scripts.Scenes.Preloader
 			if (tutorial != null)
 			{
 				int actualTutState = tutorial.GetActualState ();
-				// A tutorial in progress (state not -1) resets the stored user id.
+				// A tutorial in progress (state not -1) resets the stored user id and goes on with a
+				// new one.
 				if (actualTutState != -1)
+				{
 					CommonHelper.ResetUserId ();
+					userId = CommonHelper.GetUserId ();
+				}
 			}
 			AnalyticsWrapper.SendEvent ("show_preloader", "step", 3);
 

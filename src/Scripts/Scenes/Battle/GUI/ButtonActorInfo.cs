@@ -83,14 +83,17 @@ namespace Scripts.Scenes.Battle.GUI
 
             if (unitMakingProcess != null)
             {
-                // The queue holds at most 3 units; the counter goes up when the click is accepted,
-                // not when the server confirms.
+                // The queue holds at most 3 units; the counter goes up when an enabled button's
+                // click is accepted, not when the server confirms.
                 if (unitMakingProcess.CountUnitsInQueue >= 3)
                 {
                     makingInfoPanel.ShowInfo(MakingInfoPanel.InfoText.QueueMaxLimit);
                     return;
                 }
-                ++unitMakingProcess.CountUnitsInQueue;
+                if (MeEnabled)
+                {
+                    ++unitMakingProcess.CountUnitsInQueue;
+                }
             }
 
             if (!MeEnabled)

@@ -51,7 +51,7 @@ namespace Scripts.Scenes.Battle.GUI
         #endregion
 
         /// <summary>
-        /// Shows the unit block and hides the building block. The strength label is filled from the
+        /// Shows the unit block and hides the building block. The health label is filled from the
         /// "hitPoints" value.
         /// </summary>
         public void ShowUnitInfo(ItemData item)
@@ -63,7 +63,7 @@ namespace Scripts.Scenes.Battle.GUI
             // BuildingCondition; any other type throws.
             PropsCondition cond = (PropsCondition)item.Condition;
             unitName.text = cond.GetVarValue("name");
-            unitStrength.text = cond.GetVarValue("hitPoints");
+            unitHealth.text = cond.GetVarValue("hitPoints");
         }
 
         /// <summary>

@@ -29,8 +29,9 @@ namespace Scripts.Scenes.Battle.GUI
 
         public void ShowInfo(InfoText infoText)
         {
-            // Asking again for the hint already shown does not restart its 3 second timer.
-            if (curInfoText == infoText)
+            // Asking again for the hint already shown does not restart its 3 second timer; hiding
+            // always hides.
+            if (curInfoText == infoText && infoText != InfoText.Unknown)
             {
                 return;
             }
@@ -46,7 +47,10 @@ namespace Scripts.Scenes.Battle.GUI
             curInfoText = infoText;
 
             // Every hint hides itself after 3 seconds through HideAll.
-            Invoke("HideAll", 3f);
+            if (infoText != InfoText.Unknown)
+            {
+                Invoke("HideAll", 3f);
+            }
         }
 
         void HideAll()

@@ -155,9 +155,10 @@ namespace Scripts.Scenes.Battle.GameFieldData
         {
             foreach (var srvActor in srvActors)
             {
-                // The indexer throws if an actor has no view, so AddNewEntities must run for the
-                // same actor list first.
-                IEntityView entView = actorViews[srvActor.id.ToString()];
+                // AddNewEntities runs for the same actor list first; an actor of a type with no
+                // entity data has no view.
+                IEntityView entView;
+                actorViews.TryGetValue(srvActor.id.ToString(), out entView);
                 if (entView == null) continue;
                 entView.UpdateView(timestamp, srvActor);
             }
@@ -173,6 +174,10 @@ namespace Scripts.Scenes.Battle.GameFieldData
                 }
 
                 var entityView = battleViewFactory.CreateEntityView(srvActor);
+                if (entityView == null)
+                {
+                    continue;
+                }
                 entityView.OnClick += OnEntityClick;
                 entityView.FirstUpdate(playerData, srvActor);
                 actorViews[srvActor.id.ToString()] = entityView;

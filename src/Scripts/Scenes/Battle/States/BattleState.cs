@@ -109,12 +109,12 @@ namespace Scripts.Scenes.Battle.States
                 downPanelElements.Add(objButton.gameObject);
             }
 
-            // GetValueOrDefault gives 0 when typeId is missing; itemBuild is then used without a
-            // null check.
+            // GetValueOrDefault gives 0 when typeId is missing; an unknown item gets no upgrade
+            // button.
             ItemData itemBuild = gameData.FindItem(actor.typeId.GetValueOrDefault());
 
             // Only mine and barricade buildings get an upgrade button.
-            if (itemBuild.SubType == "MINE_BUILDING" || itemBuild.SubType == "BARRICADE_BUILDING")
+            if (itemBuild != null && (itemBuild.SubType == "MINE_BUILDING" || itemBuild.SubType == "BARRICADE_BUILDING"))
             {
                 Button objButton = battleViewFactory.Result.CreateUpgradeButton(actor);
                 downPanelElements.Add(objButton.gameObject);

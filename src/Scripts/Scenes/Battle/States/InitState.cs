@@ -81,6 +81,7 @@ namespace Scripts.Scenes.Battle.States
 
             fogTexture.LoadRawTextureData(texture.GetRawTextureData());
             fogTexture.Apply();
+            Destroy(texture);
 
             Vector3 fogRootScale = fogRoot.localScale;
             float iosTabletAspectRatio = 0.75f;

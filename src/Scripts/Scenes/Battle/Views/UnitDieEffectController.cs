@@ -10,7 +10,7 @@ namespace Scripts.Scenes.Battle.Views {
 
         void Start() {
             if (FOWPlane != null) {
-                iTween.ScaleTo(FOWPlane, iTween.Hash("scale", Vector3.zero, "time", 4.0f, "easyType", "linear"));
+                iTween.ScaleTo(FOWPlane, iTween.Hash("scale", Vector3.zero, "time", 4.0f, "easeType", "linear"));
             }
 
             Invoke("DestroyMe", 5.0f);

@@ -32,6 +32,7 @@ namespace Scripts.Scenes.Battle.Views.ViewProcesses
 
         bool makeNow;
         int lastCountUnitsInQueue;
+        long makingStartedAt;
 
 		public int CountUnitsInQueue;
 
@@ -98,6 +99,7 @@ namespace Scripts.Scenes.Battle.Views.ViewProcesses
 
             makingObj.SetActive(true);
             lastCountUnitsInQueue = typeIds.Count;
+            makingStartedAt = startedAt;
 
             Logger.Debug("StartMaking");
             timer = 0;
@@ -136,8 +138,8 @@ namespace Scripts.Scenes.Battle.Views.ViewProcesses
 			CountUnitsInQueue = typeIds.Count;
 
             // Production starts when the queue becomes non-empty or a start time appears, and ends
-            // only when both are gone.
-            if (lastCountUnitsInQueue == 0)
+            // only when both are gone; a new start time, the next unit's, starts the bar over.
+            if (!makeNow)
             {
                 if (typeIds.Count > 0 || startedAt != 0)
                 {
@@ -146,9 +148,13 @@ namespace Scripts.Scenes.Battle.Views.ViewProcesses
             }
             else
             {
-                if (lastCountUnitsInQueue > 0 && typeIds.Count == 0 && startedAt == 0)
+                if (typeIds.Count == 0 && startedAt == 0)
                 {
                     ReleaseMaking();
+                }
+                else if (startedAt != makingStartedAt)
+                {
+                    StartMaking(timestamp, prms, startedAt, finishedAt, typeIds);
                 }
             }
 

@@ -3,7 +3,8 @@ using Core.Game.Network.Arena;
 
 namespace Scripts.Scenes.Battle.States.Views.ViewMoves {
     /// <summary>
-    /// Moves by the last measured velocity until the next server position arrives.
+    /// Takes each server position and moves on from it by the last measured velocity until the
+    /// next one arrives.
     /// </summary>
     public class ExtrapolateMoveController : BaseMoveController {
         private Vector3 dir;
@@ -22,6 +23,7 @@ namespace Scripts.Scenes.Battle.States.Views.ViewMoves {
             lastMovement = (pos - latestCorrectPos) / (Time.time - lastTime);
             lastTime = Time.time;
             latestCorrectPos = pos;
+            transform.position = pos;
             dir = lastMovement;
         }
 
