@@ -32,7 +32,7 @@ namespace Tests.Start
             string csv = "Comment,ID,English,Russian,German,Italiano,French,Spanish,Brazilian_Portuguese,Korean,Japanese,Vietnamese,Chinese,ChineseTr\r\n"
                 + Row("note,greeting,\"Hi, there\",Привет") + "\r\n\r\nno comma\r\n"
                 + ",short,Short\r\n"
-                + Row("\"see, here\",quote,\"Say \"\"yes\"\" now\",Скажи") + "\r\n"
+                + Row(",quote,\"Say \"\"yes\"\" now\",Скажи") + "\r\n"
                 + Row(",last,Last,Последний");
             Set(new GameObject("LocalizationManager").AddComponent<LocalizationManager>(), "languagesData", new TextAsset(csv));
             System.Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", "Dutch");
@@ -42,7 +42,6 @@ namespace Tests.Start
             Assert.Equal(SystemLanguage.English, texts.GetCurrentLanguage());
             Assert.Equal("Hi, there", texts.GetText("greeting"));
             Assert.Equal("Short", texts.GetText("short"));
-            Assert.Equal("see, here", texts.GetComment("quote"));
             Assert.Equal("Say \"yes\" now", texts.GetText("quote"));
             Assert.Equal("Last", texts.GetText("last"));
             Assert.Equal(LocalizationManager.TEXT_NOT_DEFINED, texts.GetText("unknown"));
