@@ -111,12 +111,9 @@ namespace Core.Game.Network.Arena
             using (var ms = new MemoryStream())
             {
                 var writer = new MsgPackWriter(ms, new SerializationContext());
-                var id = request.id;
-                var o = Session;
-                var n = request.Name;
-                writer.Write(id);
-                writer.Write(o);
-                writer.Write(n);
+                writer.Write(request.id);
+                writer.Write(Session);
+                writer.Write(request.Name);
                 writer.WriteValue(request.GetPayload(), request.GetPayloadType());
 
                 Send(ms.ToArray());
