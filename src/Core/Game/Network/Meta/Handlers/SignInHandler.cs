@@ -8,8 +8,7 @@ namespace Core.Game.Network.Meta.Handlers
     {
         public override void HandleResponse(string session, long timestamp, SignInResponsePayload payload)
         {
-            var response = payload;
-            Debug.Log("Set session: " + response.sessionId);
+            Debug.Log("Set session: " + payload.sessionId);
         }
     }
 }
