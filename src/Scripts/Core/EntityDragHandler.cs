@@ -79,7 +79,7 @@ namespace Scripts.Core
                 // the list while it is away.
                 this.transform.SetParent(this.transform.parent.parent);
 
-                myCopy = GameObject.Instantiate(this.gameObject) as GameObject;
+                myCopy = GameObject.Instantiate(this.gameObject);
                 myCopy.transform.SetParent(startParent);
                 myCopy.transform.localScale = this.transform.localScale;
                 myCopy.transform.SetSiblingIndex(startSiblingIndex);
@@ -199,7 +199,7 @@ namespace Scripts.Core
                         position.x = (position.x + 4.7f + 0.8f) * 1.8f;
                         // closeK goes from 0 at a screen height of 800 or less to 1 at 2048 or
                         // more, so the y scale goes from 2.4 down to 2.2.
-                        var closeK = (Mathf.Clamp((float)Screen.height, 800f, 2048f) - 800f) / (2048f - 800f);
+                        var closeK = (Mathf.Clamp(Screen.height, 800f, 2048f) - 800f) / (2048f - 800f);
                         var inverseK = 2.4f - 0.2f * closeK;
 
                         position.y = (-position.y - 76.7f) * inverseK;

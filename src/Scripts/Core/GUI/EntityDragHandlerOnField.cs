@@ -96,7 +96,7 @@ namespace Scripts.Core.GUI
                 RectInt range = new RectInt(convertedXY, new Vector2Int(2, 2));
                 gameField.ShowCellsForBuilding(range, true);
 
-                outPos = (Vector3)Scripts.Common.Helpers.CommonHelper.PositionBuildingCellToWorld(convertedXY, range.size);
+                outPos = Scripts.Common.Helpers.CommonHelper.PositionBuildingCellToWorld(convertedXY, range.size);
                 // z is zeroed so the object stays on the field plane, whatever depth the hit point
                 // had.
                 outPos.z = 0f;
