@@ -4,6 +4,7 @@
  * ring.
  */
 using Adic;
+using Scripts.Common;
 using Scripts.Common.Data;
 using Scripts.Scenes.Battle.Views;
 using UnityEngine;
@@ -51,11 +52,11 @@ namespace Scripts.Debugs
       if (widthTr != null)
       {
         // Example: a widthRadius of 300 gives x 0.5 and z 0.46.
-        widthTr.localScale = new Vector3(width * 0.0016666666666666666666666666666667f, 1f, width * 0.0015333333333333333333333333333333f);
+        widthTr.localScale = new Vector3(width * Constants.RADIUS_SCALE_COEFF_X, 1f, width * Constants.RADIUS_SCALE_COEFF_Y);
       }
       if (aggroTr != null)
       {
-        aggroTr.localScale = new Vector3(aggro * 0.0016666666666666666666666666666667f, 1f, aggro * 0.0015333333333333333333333333333333f);
+        aggroTr.localScale = new Vector3(aggro * Constants.RADIUS_SCALE_COEFF_X, 1f, aggro * Constants.RADIUS_SCALE_COEFF_Y);
       }
     }
   }
