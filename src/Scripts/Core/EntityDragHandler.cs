@@ -108,7 +108,7 @@ namespace Scripts.Core
             private void PreBContr_OnPressButton(bool createNow, Vector2Int pos)
             {
                 // Buildings take 2x2 cells; the whole area must be fully shown by the fog of war.
-                RectInt rect = new RectInt(pos, new Vector2Int(2, 2));
+                RectInt rect = new RectInt(pos, new Vector2Int(Constants.BUILDING_SIZE_WIDTH, Constants.BUILDING_SIZE_HEIGHT));
                 createNow = createNow && fogOfWarSystem.TestByShowAll(rect);
 
                 var _rid = playerData.FindReceiptInstance(btnActorInfo.Receipt.Id);
@@ -172,7 +172,7 @@ namespace Scripts.Core
                 {
                     potentialEntity.transform.position = outPos;
 
-                    RectInt rc = new RectInt(cellPos.x, cellPos.y, 2, 2);
+                    RectInt rc = new RectInt(cellPos.x, cellPos.y, Constants.BUILDING_SIZE_WIDTH, Constants.BUILDING_SIZE_HEIGHT);
                     bool _test = gameField.TestForUnusedFreeGreenCells(rc);
                     var clr = _test ? Color.white : Color.red;
                     clr.a = 0.3f;
@@ -208,7 +208,7 @@ namespace Scripts.Core
                     }
 
                     preBContr.SetCurPos(cellPos);
-                    RectInt rc = new RectInt(cellPos.x, cellPos.y, 2, 2);
+                    RectInt rc = new RectInt(cellPos.x, cellPos.y, Constants.BUILDING_SIZE_WIDTH, Constants.BUILDING_SIZE_HEIGHT);
                     gameField.ShowCellsForBuilding(rc, true);
                     outPos = CommonHelper.PositionBuildingCellToWorld(cellPos, rc.size);
                     outPos.z = 0;

@@ -93,7 +93,7 @@ namespace Scripts.Core.GUI
 
                 preBContr.SetCurPos(convertedXY);
                 // Buildings take a 2x2 block whose origin is the converted cell.
-                RectInt range = new RectInt(convertedXY, new Vector2Int(2, 2));
+                RectInt range = new RectInt(convertedXY, new Vector2Int(Scripts.Common.Constants.BUILDING_SIZE_WIDTH, Scripts.Common.Constants.BUILDING_SIZE_HEIGHT));
                 gameField.ShowCellsForBuilding(range, true);
 
                 outPos = Scripts.Common.Helpers.CommonHelper.PositionBuildingCellToWorld(convertedXY, range.size);
