@@ -38,7 +38,7 @@ namespace Scripts.Common.TutorialSystem
         private IEnumerator _RemoveCurrentBattle()
         {
             bool removeAlready = false;
-            dv.Send<global::Core.Game.Network.Common.EmptyRequestPayload, global::Core.Game.Network.Meta.Requests.RemoveTicketRequestPayload>(new global::Core.Game.Network.Meta.Requests.RemoveTicketRequest(),
+            metaNetworkManager.Send<global::Core.Game.Network.Common.EmptyRequestPayload, global::Core.Game.Network.Meta.Requests.RemoveTicketRequestPayload>(new global::Core.Game.Network.Meta.Requests.RemoveTicketRequest(),
                 (session, millis, payload) =>
                 {
                     removeAlready = true;

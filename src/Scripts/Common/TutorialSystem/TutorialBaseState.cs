@@ -15,7 +15,7 @@ namespace Scripts.Common.TutorialSystem
     public class TutorialBaseState : BaseStateMachineState
     {
         [Inject("MetaServer")]
-        protected INetworkManager dv;
+        protected INetworkManager metaNetworkManager;
 
         [Inject]
         private IServerConnectionWrapper serverConnectionWrapper;
@@ -32,7 +32,7 @@ namespace Scripts.Common.TutorialSystem
         /// </summary>
         protected void StartTutorialBattle(string phase)
         {
-            dv.Send<CreateTutorialTicketRequestPayload, CreateTutorialTicketResponsePayload>(new CreateTutorialTicketRequest(phase),
+            metaNetworkManager.Send<CreateTutorialTicketRequestPayload, CreateTutorialTicketResponsePayload>(new CreateTutorialTicketRequest(phase),
                 (session, millis, payload) =>
                 {
                     serverConnectionWrapper.OnConnectToArenaHandler += OnConnectToArenaHandler;
