@@ -24,7 +24,7 @@ namespace Scripts.Common.Data
 			return string.Empty;
 		}
 
-		public virtual bool IsComplete(IPlayerData pd)
+		public virtual bool IsComplete(IPlayerData playerData)
 		{
 			return false;
 		}

@@ -13,14 +13,14 @@ namespace Scripts.Common.Data
 		public RECEIPT_OPERAND Operand;
 		public long Value;
 
-		public bool IsComplete(IPlayerData pd)
+		public bool IsComplete(IPlayerData playerData)
 		{
-			if (pd == null) {
+			if (playerData == null) {
 				return false;
 			}
 
 			// Uses built entities only; money type ids use the balance.
-			var evt = pd.GetEntityCount(this.TypeId);
+			var evt = playerData.GetEntityCount(this.TypeId);
 			return this.IsComplete(evt);
 		}
 

@@ -19,10 +19,10 @@ namespace Scripts.Common.Data
 
         private Transform trVars;
 
-        public override bool IsComplete(IPlayerData pd)
+        public override bool IsComplete(IPlayerData playerData)
         {
             // A missing player counts as not complete rather than throwing.
-            if(pd == null)
+            if(playerData == null)
                 return false;
 
             bool isComplete = true;
@@ -30,7 +30,7 @@ namespace Scripts.Common.Data
             // first failing input, the && skips IsComplete on the rest.
             for(int i = 0; i < Inputs.Length; ++i)
             {
-                isComplete = isComplete && Inputs[i].IsComplete(pd);
+                isComplete = isComplete && Inputs[i].IsComplete(playerData);
             }
 
             return isComplete;

@@ -224,17 +224,17 @@ namespace Scripts.Common.Helpers
             return value;
         }
 
-        public static int GetCellRow(int row, IPlayerData pd)
+        public static int GetCellRow(int row, IPlayerData playerData)
         {
             // Mirrors rows 0..8 for the inverted player, so row 2 becomes 6.
-            return pd.InverseForMe ? 8 - row : row;
+            return playerData.InverseForMe ? 8 - row : row;
         }
 
-        public static int GetCellIndex(int row, int index, IPlayerData pd)
+        public static int GetCellIndex(int row, int index, IPlayerData playerData)
         {
             // Rows hold five cells; when inverted, index 0 becomes 4 and 4 becomes 0.
             int count = 5;
-            return pd.InverseForMe ? count - index - 1 : index;
+            return playerData.InverseForMe ? count - index - 1 : index;
         }
 
         /// <summary>
