@@ -20,8 +20,8 @@ namespace Scripts.Common.Data
 			}
 
 			// Uses built entities only; money type ids use the balance.
-			var evt = playerData.GetEntityCount(this.TypeId);
-			return this.IsComplete(evt);
+			var typeCount = playerData.GetEntityCount(this.TypeId);
+			return this.IsComplete(typeCount);
 		}
 
 		public void Setup(IndexedDictionary<string, object> dict)
