@@ -129,17 +129,17 @@ namespace Scripts.Common.TutorialSystem
             }
             // The path is saved before sending so it survives a restart even if the request fails.
             PlayerPrefs.SetString("MeTutorialAnalytics_CurrentPath", this.tutorialPath);
-            var arrayList = new Dictionary<string, string>();
-            arrayList.Add("user_id", string.Empty + this.userId);
-            arrayList.Add("platform", string.Empty + this.platform);
-            arrayList.Add("bundle_version", string.Empty + this.buildVersion);
-            arrayList.Add("lang", string.Empty + this.lang);
+            var parameters = new Dictionary<string, string>();
+            parameters.Add("user_id", string.Empty + this.userId);
+            parameters.Add("platform", string.Empty + this.platform);
+            parameters.Add("bundle_version", string.Empty + this.buildVersion);
+            parameters.Add("lang", string.Empty + this.lang);
             if (this.tutorialPath != string.Empty)
             {
-                arrayList.Add("tutorial_path", this.tutorialPath);
+                parameters.Add("tutorial_path", this.tutorialPath);
             }
             this.sendingTutorialPath = this.tutorialPath;
-            this.req.Request("setMyTutorial", arrayList, new Action<string>(this.OnResponse));
+            this.req.Request("setMyTutorial", parameters, new Action<string>(this.OnResponse));
 
             // After completion, one more send goes out and then the repeating timer stops.
             if (this.lastSendAfterFinish)
