@@ -303,12 +303,12 @@ namespace Scripts.Common.Helpers
         /// </summary>
         public static Transform FindActor(int id)
         {
-            BaseEntityView[] buildings = GameObject.FindObjectsOfType<BaseEntityView>();
-            foreach (BaseEntityView building in buildings)
+            BaseEntityView[] views = GameObject.FindObjectsOfType<BaseEntityView>();
+            foreach (BaseEntityView view in views)
             {
-                if (id == building.Id)
+                if (id == view.Id)
                 {
-                    return building.transform;
+                    return view.transform;
                 }
             }
             return null;
