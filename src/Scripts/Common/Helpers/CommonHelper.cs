@@ -430,7 +430,7 @@ namespace Scripts.Common.Helpers
             // SetParent keeps the world transform, then local scale and position are overwritten
             // as chosen; rotation stays as SetParent left it. Without setNameFromPrefab, Unity's
             // "(Clone)" suffix stays on the name.
-            GameObject newObj = UnityEngine.Object.Instantiate(prefab) as GameObject;
+            GameObject newObj = UnityEngine.Object.Instantiate(prefab);
             newObj.transform.SetParent(to);
             newObj.transform.localScale = scaleFromPrefab ? prefab.transform.localScale : Vector3.one;
             if( !posFromPrefab )

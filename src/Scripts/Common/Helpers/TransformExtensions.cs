@@ -11,7 +11,7 @@ namespace Scripts.Common.Helpers
         /// </summary>
         public static GameObject Instantiate(this Transform to, GameObject prefab, bool forcedSiblingFirst, bool forcedWorldTransformFit, bool forceReplaceLayers)
         {
-            GameObject newObj = Object.Instantiate(prefab) as GameObject;
+            GameObject newObj = Object.Instantiate(prefab);
             Transform tr = newObj.transform;
             tr.SetParent(to);
             if (forcedWorldTransformFit)

@@ -83,7 +83,7 @@ namespace Scripts.Common.TutorialSystem
             var canvasGUIRoot = GameObject.Find("CanvasGUI").transform;
             AnalyticsWrapper.SendEvent("tutorial", "step", 0);
             // mascotPhrasePrefabs must hold at least four prefabs, each with a Button.
-            var mascotObj = (GameObject)GameObject.Instantiate(this.mascotPhrasePrefabs[0]);
+            var mascotObj = GameObject.Instantiate(this.mascotPhrasePrefabs[0]);
             CommonHelper.SetupTutorialMascot(mascotObj, canvasGUIRoot);
             bool moveNext = false;
             mascotObj.GetComponent<Button>().onClick.AddListener(() =>
@@ -99,7 +99,7 @@ namespace Scripts.Common.TutorialSystem
             AnalyticsWrapper.SendEvent("tutorial", "step", 1);
 
 
-            mascotObj = (GameObject)GameObject.Instantiate(this.mascotPhrasePrefabs[1]);
+            mascotObj = GameObject.Instantiate(this.mascotPhrasePrefabs[1]);
             CommonHelper.SetupTutorialMascot(mascotObj, canvasGUIRoot);
             moveNext = false;
             mascotObj.GetComponent<Button>().onClick.AddListener(() =>
@@ -114,7 +114,7 @@ namespace Scripts.Common.TutorialSystem
             AnalyticsWrapper.SendEvent("tutorial", "step", 2);
 
 
-            mascotObj = (GameObject)GameObject.Instantiate(this.mascotPhrasePrefabs[2]);
+            mascotObj = GameObject.Instantiate(this.mascotPhrasePrefabs[2]);
             CommonHelper.SetupTutorialMascot(mascotObj, canvasGUIRoot);
             moveNext = false;
             mascotObj.GetComponent<Button>().onClick.AddListener(() =>
@@ -133,7 +133,7 @@ namespace Scripts.Common.TutorialSystem
             GameObject.DestroyObject(mascotObj, 1);
             AnalyticsWrapper.SendEvent("tutorial", "step", 3);
 
-            mascotObj = (GameObject)GameObject.Instantiate(this.mascotPhrasePrefabs[3]);
+            mascotObj = GameObject.Instantiate(this.mascotPhrasePrefabs[3]);
             CommonHelper.SetupTutorialMascot(mascotObj, canvasGUIRoot);
             moveNext = false;
             mascotObj.GetComponent<Button>().onClick.AddListener(() =>

@@ -42,7 +42,7 @@ namespace Scripts.Common.TutorialSystem
 
             var canvasGUIRoot = GameObject.Find("CanvasGUI").transform;
             AnalyticsWrapper.SendEvent("tutorial", "step", 4);
-            var mascotObj = (GameObject)GameObject.Instantiate(this.mascotPhrasePrefabs[0]);
+            var mascotObj = GameObject.Instantiate(this.mascotPhrasePrefabs[0]);
             CommonHelper.SetupTutorialMascot(mascotObj, canvasGUIRoot);
             bool moveNext = false;
             var allBuildings = GameObject.FindObjectsOfType<BuildingView>();
@@ -103,7 +103,7 @@ namespace Scripts.Common.TutorialSystem
 
 
             AnalyticsWrapper.SendEvent("tutorial", "step", 5);
-            mascotObj = (GameObject)GameObject.Instantiate(this.mascotPhrasePrefabs[1]);
+            mascotObj = GameObject.Instantiate(this.mascotPhrasePrefabs[1]);
             CommonHelper.SetupTutorialMascot(mascotObj, canvasGUIRoot);
             needMoreUnitsText = mascotObj.transform.Find("root/Text");
             needMoreUnitsText.gameObject.SetActive(false);
@@ -141,7 +141,7 @@ namespace Scripts.Common.TutorialSystem
 
 
             AnalyticsWrapper.SendEvent("tutorial", "step", 6);
-            mascotObj = (GameObject)GameObject.Instantiate(this.mascotPhrasePrefabs[2]);
+            mascotObj = GameObject.Instantiate(this.mascotPhrasePrefabs[2]);
             CommonHelper.SetupTutorialMascot(mascotObj, canvasGUIRoot);
             allBuildings = GameObject.FindObjectsOfType<BuildingView>();
             moveNext = false;
@@ -170,7 +170,7 @@ namespace Scripts.Common.TutorialSystem
             yield return new WaitForSeconds(0.5f);
 
             AnalyticsWrapper.SendEvent("tutorial", "step", 7);
-            mascotObj = (GameObject)GameObject.Instantiate(this.mascotPhrasePrefabs[3]);
+            mascotObj = GameObject.Instantiate(this.mascotPhrasePrefabs[3]);
             CommonHelper.SetupTutorialMascot(mascotObj, canvasGUIRoot);
             moveNextCounter = 0;
             actorButtons = GameObject.FindObjectsOfType<ButtonActorInfo>();
