@@ -24,8 +24,7 @@ namespace Scripts.Common
 		private void Start()
 		{
 			this.Inject();
-			string text = this.arenaServer.Address + ":" + this.arenaServer.Port;
-			this.serverIpPort.text = text;
+			this.serverIpPort.text = this.arenaServer.Address + ":" + this.arenaServer.Port;
 			// The build field takes the Unity application version.
 			this.userId.text = CommonHelper.GetUserId();
 			buildField.text = Application.version;

@@ -16,12 +16,9 @@ namespace Scripts.Common.Data
 		{
 			// Expects "value" to hold an inner dictionary with "inc" and "mul"; a missing key or
 			// non-integer text throws.
-			object o = dict["value"];
-			IndexedDictionary<string, object> d = (IndexedDictionary<string, object>)o;
-			object oV = d["inc"];
-			ValueInc = int.Parse(oV.ToString());
-			object oM = d["mul"];
-			ValueMul = int.Parse(oM.ToString());
+			IndexedDictionary<string, object> d = (IndexedDictionary<string, object>)dict["value"];
+			ValueInc = int.Parse(d["inc"].ToString());
+			ValueMul = int.Parse(d["mul"].ToString());
 			Type = dict["type"].ToString();
 		}
 	}

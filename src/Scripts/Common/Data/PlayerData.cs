@@ -91,11 +91,7 @@ namespace Scripts.Common.Data
 
 		public ReceiptInstance FindReceiptInstance(long receiptDictId)
 		{
-			ReceiptInstance res = null;
-
-			res = Array.Find<ReceiptInstance>(this.meReceiptInstances, (ReceiptInstance r) => r.typeId == receiptDictId);
-
-			return res;
+			return Array.Find<ReceiptInstance>(this.meReceiptInstances, (ReceiptInstance r) => r.typeId == receiptDictId);
 		}
 
 		public long GetEntityCount(long typeId, bool withBuilding = false)

@@ -60,11 +60,8 @@ namespace Scripts.Common.Data
 
 		RECEIPT_OPERAND GetOperand(string sOper)
 		{
-			RECEIPT_OPERAND res = RECEIPT_OPERAND.EQ;
-			// Names must match the enum exactly; unknown text throws, so the EQ default never
-			// survives.
-			res = (RECEIPT_OPERAND)System.Enum.Parse(typeof(RECEIPT_OPERAND), sOper);
-			return res;
+			// Names must match the enum exactly; unknown text throws.
+			return (RECEIPT_OPERAND)System.Enum.Parse(typeof(RECEIPT_OPERAND), sOper);
 		}
 	}
 }

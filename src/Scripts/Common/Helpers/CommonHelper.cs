@@ -132,8 +132,7 @@ namespace Scripts.Common.Helpers
             float dist = highX - lowX;
             float toCur = curX - lowX;
             float k = toCur / dist;
-            int value = (int)(lowValue + (k * (highValue - lowValue)));
-            return value;
+            return (int)(lowValue + (k * (highValue - lowValue)));
         }
 
         /// <summary>
@@ -158,8 +157,7 @@ namespace Scripts.Common.Helpers
             {
                 return Sprite.Create(tex, atlasRect, new Vector2(0.5f, 0.5f));
             }
-            Sprite newSpr = CreateSprite(tex);
-            return newSpr;
+            return CreateSprite(tex);
         }
 
         /// <summary>
@@ -202,8 +200,7 @@ namespace Scripts.Common.Helpers
         public static Sprite CreateSprite(Texture2D tex)
         {
             // The sprite covers the whole texture, with its pivot at the centre.
-            Sprite spr = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-            return spr;
+            return Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
         }
 
         /// <summary>
@@ -251,8 +248,7 @@ namespace Scripts.Common.Helpers
             MOD[] mods = new MOD[modsList.Count];
             for (int i = 0; i < mods.Length; ++i)
             {
-                object obj = modsList[i];
-                IndexedDictionary<string, object> dict = (IndexedDictionary<string, object>)obj;
+                IndexedDictionary<string, object> dict = (IndexedDictionary<string, object>)modsList[i];
                 mods[i] = root.gameObject.AddComponent<MOD>();
                 mods[i].Setup(dict);
             }
@@ -269,8 +265,7 @@ namespace Scripts.Common.Helpers
             VAR[] vars = new VAR[varsList.Count];
             for (int i = 0; i < varsList.Count; ++i)
             {
-                object obj = varsList[i];
-                IndexedDictionary<string, object> dict = (IndexedDictionary<string, object>)obj;
+                IndexedDictionary<string, object> dict = (IndexedDictionary<string, object>)varsList[i];
                 vars[i] = root.gameObject.AddComponent<VAR>();
 
                 // Only name and value are read here, so TypeId stays unset on these VARs.
@@ -396,17 +391,14 @@ namespace Scripts.Common.Helpers
 
         public static int GetActorTypeIndex(string sType)
         {
-            int t = (int)GetActorTypeEnum(sType);
-            return t;
+            return (int)GetActorTypeEnum(sType);
         }
 
         public static ActorType GetActorTypeEnum(string sType)
         {
-            ActorType t = ActorType.UNKNOWN;
-            // Enum.Parse replaces the UNKNOWN start value. It throws ArgumentException for a name
-            // that is not an ActorType member, and matching is case-sensitive.
-            t = (ActorType)System.Enum.Parse(typeof(ActorType), sType);
-            return t;
+            // Enum.Parse throws ArgumentException for a name that is not an ActorType member, and
+            // matching is case-sensitive.
+            return (ActorType)System.Enum.Parse(typeof(ActorType), sType);
         }
 
         /// <summary>
