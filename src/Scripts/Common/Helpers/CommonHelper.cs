@@ -84,8 +84,8 @@ namespace Scripts.Common.Helpers
         {
             if (inverse)
             {
-                cellPos.x = 18 - cellPos.x - 1;
-                cellPos.y = 32 - cellPos.y - 1;
+                cellPos.x = Constants.SERVER_GRID_WIDTH - cellPos.x - 1;
+                cellPos.y = Constants.SERVER_GRID_HEIGHT - cellPos.y - 1;
             }
             return cellPos;
         }
@@ -98,8 +98,8 @@ namespace Scripts.Common.Helpers
         public static Vector2 PositionCenterCellToWorld(Vector2Int cellPos)
         {
             Vector2 worldPos = Vector2.zero;
-            float stepSizeX = (rightArenaPos.x - leftArenaPos.x) / 18f;
-            float stepSizeY = (topArenaPos.y - bottomArenaPos.y) / 32f;
+            float stepSizeX = (rightArenaPos.x - leftArenaPos.x) / Constants.SERVER_GRID_WIDTH;
+            float stepSizeY = (topArenaPos.y - bottomArenaPos.y) / Constants.SERVER_GRID_HEIGHT;
             worldPos.x = stepSizeX * cellPos.x - (rightArenaPos.x - leftArenaPos.x) / 2;
             worldPos.y = -stepSizeY * cellPos.y + (topArenaPos.y - bottomArenaPos.y) / 2 + stepSizeY;
             return worldPos;
@@ -108,8 +108,8 @@ namespace Scripts.Common.Helpers
         public static Vector2 PositionBuildingCellToWorld(Vector2Int cellPos, Vector2Int entSize)
         {
             Vector2 worldPos = Vector2.zero;
-            float stepSizeX = (rightArenaPos.x - leftArenaPos.x) / 18f;
-            float stepSizeY = (topArenaPos.y - bottomArenaPos.y) / 32f;
+            float stepSizeX = (rightArenaPos.x - leftArenaPos.x) / Constants.SERVER_GRID_WIDTH;
+            float stepSizeY = (topArenaPos.y - bottomArenaPos.y) / Constants.SERVER_GRID_HEIGHT;
             worldPos.x = stepSizeX * cellPos.x - (rightArenaPos.x - leftArenaPos.x) / 2;
             worldPos.y = -stepSizeY * cellPos.y + (topArenaPos.y - bottomArenaPos.y) / 2 + stepSizeY;
             // Entities larger than one cell are shifted by half their extra size. A 2 by 2
@@ -363,8 +363,8 @@ namespace Scripts.Common.Helpers
             }
 
             Vector2Int d = Vector2Int.zero;
-            d.x = (int)(c.x * 18);
-            d.y = (int)(c.y * 32);
+            d.x = (int)(c.x * Constants.SERVER_GRID_WIDTH);
+            d.y = (int)(c.y * Constants.SERVER_GRID_HEIGHT);
             return d;
         }
 
@@ -374,8 +374,8 @@ namespace Scripts.Common.Helpers
             // Server positions span 1080 by 1920 units and are flipped the same way as in
             // PositionClientToServer. For the normal player, x 540 and y 480 land halfway across
             // and three quarters of the way up the arena.
-            float c_x = (float)x / 1080f;
-            float c_y = (float)y / 1920f;
+            float c_x = (float)x / Constants.SERVER_ARENA_WIDTH;
+            float c_y = (float)y / Constants.SERVER_ARENA_HEIGHT;
             if (!inverseForMe)
             {
                 c_y = 1.0f - c_y;
