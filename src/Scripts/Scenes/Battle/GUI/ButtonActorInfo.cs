@@ -264,18 +264,18 @@ namespace Scripts.Scenes.Battle.GUI
         {
             // Receipt.Condition must be a ReceiptCondition, or this cast throws.
             receiptCondition = (ReceiptCondition)Receipt.Condition;
-            long receiptId = receiptCondition.produceTypeId;
-            var entityData = battleViewFactory.GetEntityData(receiptId);
+            long producedTypeId = receiptCondition.produceTypeId;
+            var entityData = battleViewFactory.GetEntityData(producedTypeId);
             if (entityData == null)
             {
-                Debug.LogError("Cannot init button data. TypeId - " + receiptId);
+                Debug.LogError("Cannot init button data. TypeId - " + producedTypeId);
                 return;
             }
 
             iconColor.sprite = CommonHelper.CreateSprite(entityData.colorIcon);
             iconBW.sprite = CommonHelper.CreateSprite(entityData.bwIcon);
 
-            ItemData _item = gameData.FindItem(receiptId);
+            ItemData _item = gameData.FindItem(producedTypeId);
             // Units are produced, not placed, so their buttons lose the drag handler.
             if (_item.Type == "UNIT")
             {
