@@ -271,13 +271,13 @@ namespace Scripts.Scenes.Battle.Views
             {
                 // The process is taken off the dictionary before OnDestroyProcess runs, so the
                 // hook no longer finds it there.
-                IViewProcess mMap = _viewProcesses[id];
+                IViewProcess process = _viewProcesses[id];
 
                 // The view is destroyed only if it is a MonoBehaviour component.
-                Destroy(mMap as MonoBehaviour);
+                Destroy(process as MonoBehaviour);
                 _viewProcesses.Remove(id);
 
-                OnDestroyProcess(mMap);
+                OnDestroyProcess(process);
             }
         }
 
