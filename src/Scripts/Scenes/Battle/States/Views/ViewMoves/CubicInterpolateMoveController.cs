@@ -49,13 +49,13 @@ namespace Scripts.Scenes.Battle.States.Views.ViewMoves {
                 lookAt.y = -lookAt.y;
             }
 
-            Quaternion dlg = Quaternion.identity;
-            dlg.eulerAngles = new Vector3(0, 0, (-Mathf.Atan2((float)lookAt.y, (float)lookAt.x)) * Mathf.Rad2Deg);
+            Quaternion rotation = Quaternion.identity;
+            rotation.eulerAngles = new Vector3(0, 0, (-Mathf.Atan2((float)lookAt.y, (float)lookAt.x)) * Mathf.Rad2Deg);
 
             bufferStates[0] = new State {
                 timestamp = currentTimestamp - firstTimestamp,
                 pos = pos,
-                rot = dlg
+                rot = rotation
             };
 
             timestampCount = Mathf.Min(timestampCount + 1, bufferStates.Length);
@@ -121,10 +121,10 @@ namespace Scripts.Scenes.Battle.States.Views.ViewMoves {
 
             // Initial facing is up, or down when inverted.
             Vector2 dir2d = new Vector2(0f, inverseForMe ? -1 : 1);
-            Quaternion dlg = Quaternion.identity;
-            dlg.eulerAngles = new Vector3(0, 0, Mathf.Atan2(dir2d.y, dir2d.x) * Mathf.Rad2Deg);
+            Quaternion rotation = Quaternion.identity;
+            rotation.eulerAngles = new Vector3(0, 0, Mathf.Atan2(dir2d.y, dir2d.x) * Mathf.Rad2Deg);
 
-            bufferStates[0].rot = dlg;
+            bufferStates[0].rot = rotation;
         }
 
         protected override void Start() {
