@@ -67,21 +67,21 @@ namespace Scripts.Scenes.Lobby
 		{
 			ItemData[] ree = new ItemData[]{};
 			string frAlias = FindObjectOfType<FractionSelectorController> ().fractionsData [fractionIndex].Alias;
-			List<ItemData> recepts = new List<ItemData>();
-			foreach (var id in gameData.Items)
+			List<ItemData> buildings = new List<ItemData>();
+			foreach (var item in gameData.Items)
 			{
-				if(id.Type != "BUILDING")
+				if(item.Type != "BUILDING")
 					continue;
-				recepts.Add (id);
+				buildings.Add (item);
 			}
 
 			List<ItemData> units = new List<ItemData>();
-			foreach (var recept in recepts)
+			foreach (var building in buildings)
 			{
-				string fra = ((PropsCondition)recept.Condition).GetVarValue ("fraction");
+				string fra = ((PropsCondition)building.Condition).GetVarValue ("fraction");
 				if(fra != frAlias)
 					continue;
-				long[] prodRecs = ((BuildingCondition)recept.Condition).produceReceipts;
+				long[] prodRecs = ((BuildingCondition)building.Condition).produceReceipts;
 				foreach (var prodRecId in prodRecs)
 				{
 					ItemData unitRecept = gameData.FindReceipt (prodRecId);
