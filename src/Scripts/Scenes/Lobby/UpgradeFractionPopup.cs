@@ -32,10 +32,10 @@ namespace Scripts.Scenes.Lobby
 			this.Inject ();
 			selFraction = frIndex;
 			this.gameObject.SetActive (true);
-			int v1 = Random.Range (3, 23);
-			int v2 = Random.Range (120, 170);
-			spellsSpent.text = string.Empty + v1;
-			spellsFree.text = string.Empty + v2;
+			int spentCount = Random.Range (3, 23);
+			int freeCount = Random.Range (120, 170);
+			spellsSpent.text = string.Empty + spentCount;
+			spellsFree.text = string.Empty + freeCount;
 			ItemData[] unitsItems = GetUnitsMyFraction (selFraction);
 			// The template is switched on only while cloning so the copies start active, then
 			// hidden again.
