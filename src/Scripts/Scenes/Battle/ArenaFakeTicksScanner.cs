@@ -60,8 +60,7 @@ namespace Scripts.Scenes.Battle {
             serverEnts.Add(ent);
             ent = new BaseServerEntity("main_building", "2", "2", new Vector2(0, 3.6f));
             serverEnts.Add(ent);
-            ITickData tdata = new TickData(serverEnts.ToArray(),null);
-            return tdata;
+            return new TickData(serverEnts.ToArray(),null);
         }
 
         

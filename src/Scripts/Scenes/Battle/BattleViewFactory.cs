@@ -144,8 +144,7 @@ namespace Scripts.Scenes.Battle
         {
 
             // Array.Find returns null for this class type when no entry matches.
-            EntityData found = Array.Find<EntityData>(this.entityData, (EntityData eud) => { return eud.TypeId == typeId; });
-            return found;
+            return Array.Find<EntityData>(this.entityData, (EntityData eud) => { return eud.TypeId == typeId; });
         }
 
 
@@ -275,15 +274,13 @@ namespace Scripts.Scenes.Battle
 
         public GameObject CreateCellLight(Transform tr)
         {
-            GameObject obj = tr.Instantiate(this.buttonPlaceForBuilding, forcedSiblingFirst: false, forcedWorldTransformFit: false, forceReplaceLayers: false);
-            return obj;
+            return tr.Instantiate(this.buttonPlaceForBuilding, forcedSiblingFirst: false, forcedWorldTransformFit: false, forceReplaceLayers: false);
         }
 
 
         public GameObject AttachSelectedObject(Transform tr)
         {
-            GameObject obj = tr.Instantiate(this.selectedBuildingPrefab, forcedSiblingFirst: true, forcedWorldTransformFit: true, forceReplaceLayers: true);
-            return obj;
+            return tr.Instantiate(this.selectedBuildingPrefab, forcedSiblingFirst: true, forcedWorldTransformFit: true, forceReplaceLayers: true);
         }
 
 
@@ -356,7 +353,7 @@ namespace Scripts.Scenes.Battle
                 return null;
             }
             // Every created entity gets the GUI addition as its first child.
-            GameObject guiAttach = this.AttachEntityAddition(object3D.transform, BattleEntityAddition.GUI);
+            this.AttachEntityAddition(object3D.transform, BattleEntityAddition.GUI);
 
             return object3D;
         }

@@ -65,7 +65,6 @@ namespace Scripts.Scenes.Lobby
 		/// </summary>
 		private ItemData[] GetUnitsMyFraction (int fractionIndex)
 		{
-			ItemData[] ree = new ItemData[]{};
 			string frAlias = FindObjectOfType<FractionSelectorController> ().fractionsData [fractionIndex].Alias;
 			List<ItemData> buildings = new List<ItemData>();
 			foreach (var item in gameData.Items)
@@ -93,8 +92,7 @@ namespace Scripts.Scenes.Lobby
 					units.Add (unit);
 				}
 			}
-			ree = units.ToArray ();
-			return ree;
+			return units.ToArray ();
 		}
 	}
 }
