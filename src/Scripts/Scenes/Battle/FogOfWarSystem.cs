@@ -170,7 +170,7 @@ namespace Scripts.Scenes.Battle
 
             
 
-            this.Initialize(18, 32);
+            this.Initialize(Constants.SERVER_GRID_WIDTH, Constants.SERVER_GRID_HEIGHT);
         }
 
     }

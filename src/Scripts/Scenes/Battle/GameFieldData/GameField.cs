@@ -2,6 +2,7 @@ using Adic;
 using Core.Game.Network;
 using Core.Game.Network.Arena;
 using Core.Game.Network.Arena.Requests;
+using Scripts.Common;
 using Scripts.Common.Data;
 using Scripts.Common.Helpers;
 using Scripts.Scenes.Battle.GUI;
@@ -270,8 +271,8 @@ namespace Scripts.Scenes.Battle.GameFieldData
             {
                 for (int x = rect.min.x; x < rect.max.x; x++)
                 {
-                    if (y < 0 || y >= 32) continue;
-                    if (x < 0 || x >= 18) continue;
+                    if (y < 0 || y >= Constants.SERVER_GRID_HEIGHT) continue;
+                    if (x < 0 || x >= Constants.SERVER_GRID_WIDTH) continue;
                     int index = y * 1000 + x;
                     dictCells[index].Lock(_lock, false);
                     if (hide)
@@ -324,8 +325,8 @@ namespace Scripts.Scenes.Battle.GameFieldData
             {
                 for (int x = rect.min.x; x < rect.max.x; x++)
                 {
-                    if (y < 0 || y >= 32) continue;
-                    if (x < 0 || x >= 18) continue;
+                    if (y < 0 || y >= Constants.SERVER_GRID_HEIGHT) continue;
+                    if (x < 0 || x >= Constants.SERVER_GRID_WIDTH) continue;
                     bool _light = light;
                     int _x = x - rect.min.x;
                     int _y = y - rect.min.y;
@@ -361,8 +362,8 @@ namespace Scripts.Scenes.Battle.GameFieldData
             {
                 for (int x = rect.min.x; x < rect.max.x; x++)
                 {
-                    if (y < 0 || y >= 32) continue;
-                    if (x < 0 || x >= 18) continue;
+                    if (y < 0 || y >= Constants.SERVER_GRID_HEIGHT) continue;
+                    if (x < 0 || x >= Constants.SERVER_GRID_WIDTH) continue;
                     bool lck = fogOfWarSystem.GetCellState(new Vector2Int(x, y)) != FOWCellState.ShowAll;
                     int index = y * 1000 + x;
                     dictCells[index].Lock(lck, temporary);
@@ -376,9 +377,9 @@ namespace Scripts.Scenes.Battle.GameFieldData
             // The prefab is switched on so the copies start active, then switched back off after
             // the loop.
             cellPrefab.SetActive(true);
-            for (int y = 0; y < 32; y++)
+            for (int y = 0; y < Constants.SERVER_GRID_HEIGHT; y++)
             {
-                for (int x = 0; x < 18; x++)
+                for (int x = 0; x < Constants.SERVER_GRID_WIDTH; x++)
                 {
                     var cellObj = CommonHelper.Instantiate(cellsRoot, cellPrefab);
                     var pos = (Vector3)CommonHelper.PositionCenterCellToWorld(new Vector2Int(x, y));

@@ -1,4 +1,5 @@
 using Core.Game.Network.Arena;
+using Scripts.Common;
 using Scripts.Common.Data;
 using Scripts.Common.Helpers;
 using Scripts.Scenes.Battle.GameFieldData;
@@ -58,8 +59,8 @@ namespace Scripts.Scenes.Battle.Views {
             // Mirrors the 2x2 block for a player seeing the field inverted; the extra -1 accounts
             // for the block's width. Example: x = 3 becomes 18 - 3 - 2 = 13.
             if (pd.InverseForMe) {
-                myRect.x = 18 - myRect.x - 1 - 1;
-                myRect.y = 32 - myRect.y - 1 - 1;
+                myRect.x = Constants.SERVER_GRID_WIDTH - myRect.x - 1 - 1;
+                myRect.y = Constants.SERVER_GRID_HEIGHT - myRect.y - 1 - 1;
             }
 
             // The same rect is unlocked in OnDestroy, so myRect must not change after this point.
