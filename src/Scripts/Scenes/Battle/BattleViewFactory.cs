@@ -305,7 +305,7 @@ namespace Scripts.Scenes.Battle
             // Grid column j becomes x and row i becomes y; missing values default to 0.
             Vector2Int pos = new Vector2Int(ent.j.GetValueOrDefault(), ent.i.GetValueOrDefault());
             // Every entity view is placed with a fixed 2 by 2 cell footprint, whatever its type.
-            Vector2Int sizes = new Vector2Int(2, 2);
+            Vector2Int sizes = new Vector2Int(Constants.BUILDING_SIZE_WIDTH, Constants.BUILDING_SIZE_HEIGHT);
             // The cell goes through the player's InverseForMe setting before it is converted to
             // world space.
             pos = CommonHelper.PositionCellToWorldWithInverse(pos, playerData.InverseForMe);

@@ -54,7 +54,7 @@ namespace Scripts.Scenes.Battle.Views {
             base.FirstUpdate(pd, ent);
             // Server columns (j) map to x and rows (i) to y; missing coordinates fall back to cell
             // 0.
-            myRect = new RectInt(ent.j ?? 0, ent.i ?? 0, 2, 2);
+            myRect = new RectInt(ent.j ?? 0, ent.i ?? 0, Constants.BUILDING_SIZE_WIDTH, Constants.BUILDING_SIZE_HEIGHT);
 
             // Mirrors the 2x2 block for a player seeing the field inverted; the extra -1 accounts
             // for the block's width. Example: x = 3 becomes 18 - 3 - 2 = 13.

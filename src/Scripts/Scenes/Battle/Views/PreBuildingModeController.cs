@@ -36,7 +36,7 @@ namespace Scripts.Scenes.Battle.Views {
             currentPos = pos;
             bool testResult = false;
             if (buttonYes != null) {
-                var rect = new RectInt(currentPos, new Vector2Int(2, 2));
+                var rect = new RectInt(currentPos, new Vector2Int(Constants.BUILDING_SIZE_WIDTH, Constants.BUILDING_SIZE_HEIGHT));
                 testResult = gameField.TestForUnusedFreeGreenCells(rect) && fogOfWarSystem.TestByShowAll(rect);
                 buttonYes.interactable = testResult;
             }
