@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Linq;
+using Scripts.Common;
 using Scripts.Common.Data;
 using Scripts.Common.Helpers;
 using Scripts.Scenes.Battle.Views.ViewProcesses;
@@ -79,7 +80,7 @@ namespace Scripts.Scenes.Battle.Views {
             ani = (process as UnitBasicLogicProcess).Ani;
 
             // Only this unit type is checked for a cannon launch.
-            if (ent.typeId == 12) {
+            if (ent.typeId == Constants.ENTITY_TYPE_ID_UNIT_CLOWN) {
                 TestFlyFromCannon(ent, ani);
             }
         }
