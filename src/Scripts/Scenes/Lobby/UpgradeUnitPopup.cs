@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Adic;
+using Scripts.Common;
 using Scripts.Common.Data;
 using Scripts.Common.Helpers;
 using Scripts.Scenes.Battle;
@@ -67,9 +68,9 @@ namespace Scripts.Scenes.Lobby
 			// Alternates animator states 1 and 2 every 2 seconds until the model is destroyed.
 			while (unitViewObj != null)
 			{
-				ani.SetInteger ("state", 1);
+				ani.SetInteger ("state", Constants.ANIMATION_INDEX_MOVE);
 				yield return new WaitForSeconds (2f);
-				ani.SetInteger ("state", 2);
+				ani.SetInteger ("state", Constants.ANIMATION_INDEX_ATTACK);
 				yield return new WaitForSeconds (2f);
 			}
 		}

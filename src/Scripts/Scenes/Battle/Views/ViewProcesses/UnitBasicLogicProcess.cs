@@ -4,6 +4,7 @@ using Scripts.Scenes.Battle.Views;
 using Scripts.Scenes.Battle.States.Views.ViewMoves;
 using UnityEngine;
 using Core.Game.Network;
+using Scripts.Common;
 using Scripts.Common.Data;
 using Core.Game.Network.Arena;
 
@@ -139,7 +140,7 @@ namespace Scripts.Scenes.Battle.Views.ViewProcesses
 
 		int GetAniStateValue()
 		{
-			int state = 0;
+			int state = Constants.ANIMATION_INDEX_IDLE;
 
 			// If the attack clip is at least as long as the hit interval, the animation plays
 			// continuously. Otherwise attack alternates with idle: 0.5 s of attack, then idle
@@ -147,13 +148,13 @@ namespace Scripts.Scenes.Battle.Views.ViewProcesses
 			// the unit attacks for 0.5 s, then idles for 1.2 s.
 			if (damageAniTime >= damageHitInterval)
 			{
-				state = (attackNow) ? 2 : (idleNow) ? 0 : 1;
+				state = (attackNow) ? Constants.ANIMATION_INDEX_ATTACK : (idleNow) ? Constants.ANIMATION_INDEX_IDLE : Constants.ANIMATION_INDEX_MOVE;
 			}
 			else
 			{
 				if (attackNow == false)
 				{
-					state = (idleNow) ? 0 : 1;
+					state = (idleNow) ? Constants.ANIMATION_INDEX_IDLE : Constants.ANIMATION_INDEX_MOVE;
 				}
 				else
 				{
@@ -163,7 +164,7 @@ namespace Scripts.Scenes.Battle.Views.ViewProcesses
 
 					if (attackSwapper == 0)
 					{
-						state = 2;
+						state = Constants.ANIMATION_INDEX_ATTACK;
                         if (attackTimer > 0.5f)
                         {
                             attackTimer = 0f;
@@ -172,7 +173,7 @@ namespace Scripts.Scenes.Battle.Views.ViewProcesses
 					}
                     else if (attackSwapper == 1)
                     {
-                        state = 0;
+                        state = Constants.ANIMATION_INDEX_IDLE;
                         if (attackTimer > damageHitInterval)
                         {
                             attackTimer = 0f;
