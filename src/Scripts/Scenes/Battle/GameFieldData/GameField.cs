@@ -308,10 +308,10 @@ namespace Scripts.Scenes.Battle.GameFieldData
         {
             return new RectInt
             {
-                x = baseRC.x - 4,
-                y = baseRC.y - 4,
-                width = baseRC.width + 8,
-                height = baseRC.height + 8
+                x = baseRC.x - Constants.GRID_AROUND_RADIUS,
+                y = baseRC.y - Constants.GRID_AROUND_RADIUS,
+                width = baseRC.width + 2 * Constants.GRID_AROUND_RADIUS,
+                height = baseRC.height + 2 * Constants.GRID_AROUND_RADIUS
             };
         }
 
