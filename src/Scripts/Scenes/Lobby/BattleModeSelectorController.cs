@@ -32,8 +32,8 @@ namespace Scripts.Scenes.Lobby
 
 			if(!PlayerPrefs.HasKey(BATTLE_MODE_KEY))
 			{
-				// Mode 4 is the default when nothing has been saved yet.
-				battleMode = 4;
+				// Training is the default when nothing has been saved yet.
+				battleMode = (int)BattleMode.Training;
 			} else {
 				battleMode = PlayerPrefs.GetInt(BATTLE_MODE_KEY); 
 			}
@@ -70,9 +70,9 @@ namespace Scripts.Scenes.Lobby
             {
                 buttonModes[i].gameObject.SetActive(show);
 
-				// Modes 1, 2 and 3 are always greyed out and non-interactive; only the remaining
-				// ones can be chosen.
-				if(i == 2 || i == 1 || i == 3){
+				// Coop, LocalPVP and LocalCoop are always greyed out and non-interactive; only the
+				// remaining ones can be chosen.
+				if(i == (int)BattleMode.LocalPVP || i == (int)BattleMode.Coop || i == (int)BattleMode.LocalCoop){
 					buttonModes[i].transform.GetComponentInChildren<Text>(true).color = Color.gray;
 					buttonModes[i].interactable = false;
 				}
