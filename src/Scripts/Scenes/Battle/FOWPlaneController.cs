@@ -27,8 +27,8 @@ namespace Scripts.Scenes.Battle
             transform.localScale = Vector3.zero;
             // The helper result is divided by 100, so a result of 150 gives k = 1.5.
             float k = (float)CommonHelper.GetValueFromScreenRatio(150, 120) / 100.0f;
-            Vector3 vv = new Vector3(k, 1, 1) * ScaleFactor;
-            iTween.ScaleTo(this.gameObject, iTween.Hash("scale", vv, "time", 3f));
+            Vector3 targetScale = new Vector3(k, 1, 1) * ScaleFactor;
+            iTween.ScaleTo(this.gameObject, iTween.Hash("scale", targetScale, "time", 3f));
 
 
 
