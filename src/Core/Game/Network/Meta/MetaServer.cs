@@ -164,13 +164,9 @@ namespace Core.Game.Network.Meta
 			{
 				MsgPackWriter writer = new MsgPackWriter(message, _serialContext);
 				
-				int reqId = request.id;
-				string reqSession = Session;
-				string reqName = request.Name;
-				
-				writer.Write(reqId);
-				writer.Write(reqSession);
-				writer.Write(reqName);
+				writer.Write(request.id);
+				writer.Write(Session);
+				writer.Write(request.Name);
 
 				writer.WriteValue(request.GetPayload(), request.GetPayloadType());
 				
