@@ -9,7 +9,7 @@ namespace Scripts.Common
 public class FOWTileOffsetTexture : MonoBehaviour {
 
 	private Material mat;
-	private float f;
+	private float offset;
 	// Use this for initialization
 	void Start () 
 	{
@@ -20,12 +20,12 @@ public class FOWTileOffsetTexture : MonoBehaviour {
 	{
 		// Inside FixedUpdate, Time.deltaTime is the fixed step, so the offset grows by 0.01 per
 		// second and wraps about every 100 seconds.
-		f += Time.deltaTime * .01f;
+		offset += Time.deltaTime * .01f;
 
-		if (f > 1.0f)
-			f--;
+		if (offset > 1.0f)
+			offset--;
 
-		mat.SetFloat ("_TexOffset", f);
+		mat.SetFloat ("_TexOffset", offset);
 	}
 }
 }
